@@ -1,0 +1,142 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace Atmel_Sample
+{
+    /// <summary>
+    /// Wraps MxtUpdater_x64.exe, run by file name. Constructing it runs the tool once with "-i".
+    /// Registry is set only for three known version and build pairs. Otherwise it stays empty, and
+    /// SetStatus does nothing.
+    /// </summary>
+    public class AtmelClass
+    {
+        public string Version = string.Empty;
+
+        public string Build = string.Empty;
+
+        public string Registry = string.Empty;
+
+        private string tmpVersion = "Version: \t\t";
+
+        private string tmpBuild = "Build: \t\t\t";
+
+        public AtmelClass()
+        {
+            var text = RunAtmelExe("-i");
+            CaptureBaseInfo(text);
+        }
+
+        private void CaptureBaseInfo(string outStr)
+        {
+            // Empty output, such as when the tool fails to start, leaves Version, Build and
+            // Registry empty.
+            if (outStr.Length > 0)
+            {
+                var num = outStr.IndexOf(this.tmpVersion);
+                // Reads fixed widths after the tab-padded labels: three characters for the version
+                // (for example "1.1") and four for the build (for example "0xAA").
+                this.Version = outStr.Substring(num + this.tmpVersion.Length, 3);
+                num = outStr.IndexOf(this.tmpBuild);
+                this.Build = outStr.Substring(num + this.tmpBuild.Length, 4);
+                if (this.Version == "1.1" && this.Build == "0xAA")
+                {
+                    this.Registry = "0x1D5";
+                }
+                else if (this.Version == "1.1" && this.Build == "0x00")
+                {
+                    this.Registry = "0x1C3";
+                }
+                else if (this.Version == "1.0" && this.Build == "0xAA")
+                {
+                    this.Registry = "0x1BD";
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the tool's standard output, or an empty string if starting or reading throws.
+        /// ReadToEnd waits until the tool closes its output.
+        /// </summary>
+        private string RunAtmelExe(string Argument)
+        {
+            var text = string.Empty;
+            StreamReader streamReader = null;
+            StreamReader standardInput = null;
+            try
+            {
+                using (var process = Process.Start(new ProcessStartInfo("MxtUpdater_x64.exe", Argument)
+                {
+                    ErrorDialog = false,
+                    UseShellExecute = false,
+                    RedirectStandardError = true,
+                    RedirectStandardInput = true,
+                    RedirectStandardOutput = true,
+                    WindowStyle = ProcessWindowStyle.Hidden,
+                    CreateNoWindow = true
+                }))
+                {
+                    using (var standardOutput = process.StandardOutput)
+                    {
+                        text = standardOutput.ReadToEnd();
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                if (streamReader != null)
+                {
+                    streamReader.Close();
+                }
+                if (standardInput != null)
+                {
+                    standardInput.Close();
+                }
+            }
+
+            return text;
+        }
+
+        public bool IsSupport()
+        {
+            return !(this.Registry == string.Empty);
+        }
+
+        /// <summary>
+        /// Writes 0x8D to enable and 0x00 to disable, then reads the value back. Returns true only
+        /// when the read-back state matches Status. Returns false without running the tool when
+        /// Registry is empty.
+        /// </summary>
+        public bool SetStatus(bool Status)
+        {
+            var result = false;
+            if (this.Registry.Length > 0)
+            {
+                if (Status)
+                {
+                    this.RunAtmelExe("-regw " + this.Registry + " 0x8D");
+                }
+                else
+                {
+                    this.RunAtmelExe("-regw " + this.Registry + " 0x00");
+                }
+
+                result = (this.IsEnable() == Status);
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Any "00" in the output counts as disabled, so empty output from a failed run counts as
+        /// enabled.
+        /// </summary>
+        public bool IsEnable()
+        {
+            var text = this.RunAtmelExe("-regr " + this.Registry + " 0x1");
+            return text.IndexOf("00") < 0;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using ContentControl3DLib;
+using System.Windows;
+using System.Windows.Controls;
+using ValteLio.Controls;
+
+namespace ValteLio.Controls
+{
+  public partial class LaunchControl : UserControl
+  {
+    public string AppPath
+    {
+      get { return (string)GetValue(AppPathProperty); }
+      set { SetValue(AppPathProperty, value); }
+    }
+
+    public string ImagePath
+    {
+      get { return (string)GetValue(ImagePathProperty); }
+      set
+      {
+        // Only this CLR setter rebuilds the tile; XAML and bindings set the dependency property
+        // without passing through it.
+        SetValue(ImagePathProperty, value);
+        SettingUpdateImage();
+      }
+    }
+
+    public static DependencyProperty AppPathProperty =
+            DependencyProperty.Register("AppPath",
+                typeof(string), typeof(LaunchControl), new PropertyMetadata(null));
+
+    public static DependencyProperty ImagePathProperty =
+            DependencyProperty.Register("ImagePath",
+                typeof(string), typeof(LaunchControl), new PropertyMetadata(null));
+
+    public LaunchControl()
+    {
+      InitializeComponent();
+    }
+
+    /// <summary>
+    /// Each call adds another tile to mainGrid, and tiles from earlier calls stay.
+    /// </summary>
+    public void SettingUpdateImage()
+    {
+      string frontPath = "pack://application:,,,../Images/" + ImagePath;
+      // Front and back show the same image, except for Power.jpg, whose back is PowerRotate.jpg.
+      string backPath = "pack://application:,,,../Images/" + ImagePath;
+      //Hardcoded
+      if (ImagePath == "Power.jpg")
+      {
+        backPath = "pack://application:,,,../Images/PowerRotate.jpg";
+      }
+
+      SettingControl3D curContentControl3D = new SettingControl3D();
+      SettingFrontSideControl curSettingFContent = new SettingFrontSideControl();
+
+      curSettingFContent.SetContentValue(frontPath);
+      curContentControl3D.Content = curSettingFContent;
+      SettingFrontSideControl curSettingBContent = new SettingFrontSideControl();
+      curSettingBContent.SetContentValue(backPath);
+      curContentControl3D.BackContent = curSettingBContent;
+      curContentControl3D.AnimationLength = 300;
+
+      mainGrid.Children.Add(curContentControl3D);
+      curContentControl3D.RotationFinishEvent += curContentControl3D_RotationFinishEvent;
+    }
+
+    private void curContentControl3D_RotationFinishEvent()
+    {
+    }
+  }
+}

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+
+namespace ValteLio
+{
+    /// <summary>
+    /// Reads the active power scheme, sets the lid action to 0 in every scheme listed by powercfg,
+    /// then makes the first scheme active again and raises RunPowerDoNothingFinishEvent.
+    /// </summary>
+    public class RunPowerDoNothng
+    {
+        public delegate void RunPowerDoNothingFinishHandler();
+        public event RunPowerDoNothingFinishHandler RunPowerDoNothingFinishEvent;
+
+
+        #region 
+        public RunPowerDoNothng()
+        {
+        
+        }
+
+        public void StartToRun()
+        {
+            ADBWorker ADBWorker1 = new ADBWorker();
+            ADBWorker1.SuccessCallback = Getactivescheme;
+            // The timeout is 10000, presumably milliseconds.
+            ADBWorker1.Timeout = 10000;
+            ADBWorker1.WorkerSupportsCancellation = true;
+            string oStr = "powercfg -getactivescheme";
+            ADBWorker1.RunWorkerAsync(oStr);
+        }
+        #endregion
+        string keyWord = "GUID: ";
+        private void Getactivescheme(object result)
+        {
+            try
+            {
+                string oResult = (string)result;
+                int beginIndex = oResult.IndexOf(keyWord);
+                if (beginIndex >= 0)
+                {
+                    // A scheme GUID is 36 characters long, for example 8-4-4-4-12 hex digits plus
+                    // four dashes.
+                    _activeScheme = oResult.Substring(beginIndex + keyWord.Length, 36);
+                    SetPowercfgList();
+                }
+                else
+                {
+                    // When the output has no "GUID: " marker, this retries with no limit; only
+                    // exceptions count against the 10-try limit.
+                    StartToRun();
+                }
+            }
+            catch
+            {
+                // Each caught exception allows at most 10 extra tries. After that the run stops
+                // quietly and the finish event is never raised.
+                if (getactiveschemeRepeatCount < 10)
+                {
+                    getactiveschemeRepeatCount++;
+                    StartToRun();
+                }
+            }
+        }
+
+        void SetPowercfgList()
+        {
+            ADBWorker ADBWorker1 = new ADBWorker();
+            ADBWorker1.SuccessCallback = GetListResult;
+            ADBWorker1.Timeout = 10000;
+            ADBWorker1.WorkerSupportsCancellation = true;
+            string oStr1 = "powercfg -list";
+            ADBWorker1.RunWorkerAsync(oStr1);
+        }
+
+        void GetListResult(object result)
+        {
+            try
+            {
+                string oResult = (string)result;
+                
+                // This test is "> 0", so a marker at index 0 counts as not found and the list is
+                // requested again.
+                if (oResult.IndexOf(keyWord) > 0)
+                {
+                    List<string> guidList = GetGuidList(oResult);
+                    foreach (string str in guidList)
+                    {
+                        AfterGetGuid(str);
+                    }
+                    // The active scheme is restored after every scheme has been changed, so the
+                    // edits take effect on the scheme in use.
+                    RunProcess("powercfg", " -setactive " + _activeScheme);
+                    if (RunPowerDoNothingFinishEvent != null)
+                    {
+                        RunPowerDoNothingFinishEvent(); 
+                    }
+                }
+                else
+                {
+                    SetPowercfgList();
+                }
+            }
+            catch
+            {
+                if (getPowercfgListRepeatCount < 10)
+                {
+                    getPowercfgListRepeatCount++;
+                    SetPowercfgList();
+                }
+            }
+        }
+
+        List<string> GetGuidList(string outputStr)
+        {
+            int beginIndex = outputStr.IndexOf(keyWord);
+            List<string> guidList = new List<string>();
+            // The search resumes one character past the last match, so each GUID is added once.
+            while (beginIndex > 0)
+            {
+                string activeBalance = outputStr.Substring(beginIndex + keyWord.Length,36);
+                guidList.Add(activeBalance);
+                beginIndex = outputStr.IndexOf(keyWord, beginIndex + 1);
+            }
+            return guidList;
+        }
+        
+        void AfterGetGuid(string activeBalance)
+        {
+            // 000 sets the lid action to do nothing, both on battery (dc) and on mains (ac).
+            RunProcess("powercfg", " -setdcvalueindex " + activeBalance + " SUB_BUTTONS LIDACTION 000");
+            RunProcess("powercfg", " -setacvalueindex " + activeBalance + " SUB_BUTTONS LIDACTION 000");
+            RunProcess("powercfg", " -setdcvalueindex SCHEME_BALANCED SUB_BUTTONS LIDACTION 000");
+            RunProcess("powercfg", " -setacvalueindex SCHEME_BALANCED SUB_BUTTONS LIDACTION 000");
+        }
+
+        private void RunProcess(string fileNmae, string obj)
+        {
+            try
+            {
+                // Fire and forget: it neither waits for exit nor reads the exit code, so the
+                // commands may still be running when later calls start.
+                Process process1 = new Process()
+                {
+                    StartInfo = { FileName = fileNmae, 
+                        Arguments = obj, UseShellExecute = false,  
+                        CreateNoWindow = true }
+                };
+                process1.Start();
+            }
+            catch (Exception)
+            { ;}
+        }
+
+        string _activeScheme;
+        int getactiveschemeRepeatCount = 0;
+        int getPowercfgListRepeatCount = 0;
+    }
+}
