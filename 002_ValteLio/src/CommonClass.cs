@@ -29,3 +29,13 @@ namespace ValteLio
     }
 
 }
+
+namespace ValteLio.Controls
+{
+    /// <summary>
+    /// One column of tiles in the root window.
+    /// </summary>
+    public class ParentGrid : Grid
+    {
+    }
+}

@@ -9,6 +9,10 @@ namespace ValteLio
     /// </summary>
     public delegate void AccessibleEventHandler(object sender, AccessibleEventArgs e);
 
+    public class AccessibleEventArgs : EventArgs
+    {
+    }
+
     /// <summary>
     /// Flags: the skip options can be combined, e.g. SKIPOWNTHREAD | SKIPOWNPROCESS = 3.
     /// </summary>

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using BasicToolProject.ATKACPIEventManager;
 using System.Management;
 using System.ServiceProcess;
 

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
-using ATKMethods;
+using static Methods.ATKMethods;
 
 namespace ValteLio.Controls
 {

@@ -1,16 +1,11 @@
-using BRIVERIAMaxxAudioMute;
 using BRIVERIAPowerScheme;
 using Atmel_Sample;
-using Controls.Helper;
-using CoreAudioApi;
-using HandWriteControlLib;
+using NAudio.CoreAudioApi;
 using Methods;
-using NPlugs;
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Management;
-using System.Management.Instrumentation;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -19,36 +14,28 @@ using System.Windows;
 using System.Windows.Input;
 using ValteLio;
 using ValteLio.Controls;
-using AudioDevices;
 using Microsoft.Win32;
 using System.ComponentModel;
 using System.Windows.Controls;
-using FreeDesktop;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Controls.Primitives;
-using AutoDimAdaptive;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using ValteLio;
-using ValteLio.Animations;
-using WindowWrapper;
-using WindowsDesktop;
 using System.Windows.Controls.Primitives;
 using Microsoft.Win32;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using ValteLio;
-using ValteLio.Animations;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using ValteLio;
-using ValteLio.Animations;
 
 namespace ValteLio.Controls
 {
@@ -750,7 +737,7 @@ namespace ValteLio.Controls
             try
             {
                 MMDeviceEnumerator devEnum = new MMDeviceEnumerator();
-                device = devEnum.GetDefaultAudioEndpoint(EDataFlow.eRender, ERole.eMultimedia);
+                device = devEnum.GetDefaultAudioEndpoint(DataFlow.Render, Role.Multimedia);
                 device.AudioEndpointVolume.OnVolumeNotification += AudioEndpointVolume_OnVolumeNotification;
             }
             catch
