@@ -66,8 +66,13 @@ namespace ValteLio.Controls
       curContentControl3D.RotationFinishEvent += curContentControl3D_RotationFinishEvent;
     }
 
+    /// <summary>
+    /// When the tile has turned, AppPath is started and the root window closes.
+    /// </summary>
     private void curContentControl3D_RotationFinishEvent()
     {
+      StaticTools.RunProcessWithShow(AppPath, true);
+      StaticTools.RootWindow.SetClose();
     }
   }
 }

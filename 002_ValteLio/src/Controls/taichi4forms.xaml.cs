@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
+using DisplaySwitch;
 
 namespace ValteLio.Controls
 {
@@ -19,10 +20,19 @@ namespace ValteLio.Controls
 			set { _parentControl = value; }
 		}
 		/// <summary>
-		/// All four mode buttons share this one handler.
+		/// All four mode buttons share this one handler; each sets its display state.
 		/// </summary>
 		private void Button_Click_1(object sender, RoutedEventArgs e)
 		{
+			int result;
+			if (sender == notebookBtn)
+				DisplayConfigHelper.SetDisplayState(DisplayState.PC_SCREEN_ONLY, out result);
+			else if (sender == tabletBtn)
+				DisplayConfigHelper.SetDisplayState(DisplayState.SECOND_SCREEN_ONLY, out result);
+			else if (sender == mirrorBtn)
+				DisplayConfigHelper.SetDisplayState(DisplayState.DUPLICATE, out result);
+			else if (sender == extendedBtn)
+				DisplayConfigHelper.SetDisplayState(DisplayState.EXTEND, out result);
 		}
 	}
 }
