@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BRIVERIAPowerScheme.Domain;
+using Xunit;
+
+namespace ValteLio.Tests
+{
+    /// <summary>The close-lid action and the Power4Gear switch, over the powercfg stand-in.</summary>
+    public class PowerSchemeTests
+    {
+        private const string BatterySaving = "df011ed9-9131-49b9-8090-46963cfb65ce";
+        private static readonly string[] ListedSchemes = { "381b4222-f694-41f0-9685-ff5bb260df2e", BatterySaving, "512a6ac6-efc1-4441-85c9-cccf29b69cd2" };
+        private readonly string changes = Environment.GetEnvironmentVariable("POWERCFG_STATE");
+
+        public PowerSchemeTests()
+        {
+            File.Delete(changes);
+        }
+
+        private string[] Changes()
+        {
+            return File.Exists(changes) ? File.ReadAllLines(changes) : new string[0];
+        }
+
+        /// <summary>Polls the stand-in's changes for up to ten seconds.</summary>
+        private void WaitFor(Func<string[], bool> done)
+        {
+            for (int i = 0; i < 200 && !done(Changes()); i++)
+                Thread.Sleep(50);
+            Assert.True(done(Changes()), string.Join("\n", Changes()));
+        }
+
+        [Fact]
+        public void CloseLidActionSetsDoNothingInEverySchemeAndKeepsTheActiveOne()
+        {
+            File.WriteAllText(changes, "active " + BatterySaving + "\n");
+            RunPowerDoNothng runner = new RunPowerDoNothng();
+            ManualResetEventSlim finished = new ManualResetEventSlim();
+            runner.RunPowerDoNothingFinishEvent += finished.Set;
+
+            runner.StartToRun();
+
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
+            WaitFor(lines => ListedSchemes.All(guid =>
+                lines.Contains("ac " + guid + " SUB_BUTTONS LIDACTION 000") && lines.Contains("dc " + guid + " SUB_BUTTONS LIDACTION 000"))
+                && lines.Count(line => line == "active " + BatterySaving) == 2);
+            Assert.Equal("active " + BatterySaving, Changes().Last(line => line.StartsWith("active ")));
+        }
+
+        [Fact]
+        public void Power4GearActivatesOnlyAListedScheme()
+        {
+            PowerSchemeRepository repository = new PowerSchemeRepository();
+
+            Assert.True(repository.SetActiveWithGUID(BatterySaving));
+            Assert.Equal(new[] { "active " + BatterySaving }, Changes());
+
+            Assert.False(repository.SetActiveWithGUID("00000000-0000-0000-0000-000000000000"));
+            Assert.Equal(new[] { "active " + BatterySaving }, Changes());
+        }
+    }
+}
