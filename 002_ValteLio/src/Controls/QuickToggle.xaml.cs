@@ -171,8 +171,11 @@ namespace ValteLio.Controls
             {
                 IsMute = device.AudioEndpointVolume.Mute;
                 // The endpoint scalar is 0 to 1 and the slider is 0 to 100, so 0.457 becomes 45
-                // after truncation.
+                // after truncation. The set comes from the device, so it is guarded like the
+                // volume notification's and does not clear mute.
+                _volumeNotification = true;
                 sliderAudio.Value = (int)(device.AudioEndpointVolume.MasterVolumeLevelScalar * 100);
+                _volumeNotification = false;
             }
 
             if (StaticTools.RootWindow.IsVisible)
