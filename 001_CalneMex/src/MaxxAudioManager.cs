@@ -57,9 +57,9 @@ namespace CalneMex
             // The library is expected beside the entry executable; GetEntryAssembly is null when
             // hosted from unmanaged code, which would throw here.
             string briveriaPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-            // This checks the OS bitness, not the process, so a 32-bit process on 64-bit Windows
-            // still picks the 64-bit file and LoadLibrary fails.
-            if (System.Environment.Is64BitOperatingSystem)
+            // The file must match the process's bitness, not the OS's: a 32-bit process on 64-bit
+            // Windows loads the 32-bit file.
+            if (System.Environment.Is64BitProcess)
             {
                 briveriaPath = briveriaPath + "\\MaxxAudioAPOShell64.dll";
             }
@@ -168,7 +168,8 @@ namespace CalneMex
 
         /// <summary>
         /// Requires LoadMaxxAudioLibrary to have succeeded; pWavesFX_Initialize is called without a
-        /// null check. A null endpoint ID throws on Length.
+        /// null check. A null endpoint ID throws on Length. An earlier session is uninitialized
+        /// first.
         /// </summary>
         public bool InitWavesFX(string strEndpointID )
         {
@@ -180,7 +181,7 @@ namespace CalneMex
             {
                 strTmp = strTmp + ";" + strEndpointID;
             }
-            // Overwrites any earlier session handle without uninitializing it.
+            UninitWavesFX();
             _wfx = pWavesFX_Initialize(strTmp);
             return (_wfx != IntPtr.Zero);
         }
@@ -226,7 +227,7 @@ namespace CalneMex
         /// <summary>
         /// Reads the type of the current output and sound mode (-1, -1); off only when the
         /// MAXXAUDIO_OFF bit is set. False is also returned with no session, so false cannot tell
-        /// "off" from "not connected".
+        /// "off" from "not connected", nor from a failed read.
         /// </summary>
         public bool GetMaxxAudioOnOff()
         {
@@ -234,7 +235,8 @@ namespace CalneMex
 
             if (_wfx == IntPtr.Zero || pWavesFX_Preset_GetType == null)
                 return false;
-            pWavesFX_Preset_GetType(_wfx, -1, -1, ref uiType);
+            if (!pWavesFX_Preset_GetType(_wfx, -1, -1, ref uiType))
+                return false;
             if (0 != (uiType & (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_MAXXAUDIO_OFF))
                 return false;
             return true;
@@ -257,14 +259,16 @@ namespace CalneMex
         /// <summary>
         /// Rewrites the type of every output/sound-mode preset. Off stores just MAXXAUDIO_OFF; on
         /// rebuilds the bits from each preset's own parameters, so on never sets MAXXAUDIO_OFF.
-        /// With a zero count nothing is written, yet true is still returned.
+        /// With a zero count nothing is written, yet true is still returned. A failed native call
+        /// returns false at once, leaving the presets before it rewritten.
         /// </summary>
         public bool SetMaxxAudioOnOff(bool bIsOn)
         {
             int nOutputCount = 0, nSoundModeCount = 0;
             if (_wfx == IntPtr.Zero || pWavesFX_Preset_GetCount == null || pWavesFX_Preset_GetParameter == null || pWavesFX_Preset_SetType == null)
                 return false;
-            pWavesFX_Preset_GetCount(_wfx, ref nOutputCount, ref nSoundModeCount);
+            if (!pWavesFX_Preset_GetCount(_wfx, ref nOutputCount, ref nSoundModeCount))
+                return false;
 
             for (int i = 0; i < nOutputCount; i++)
             {
@@ -282,10 +286,11 @@ namespace CalneMex
                     {
                         double dblValue = 0;
                         double dblValue2 = 0;
-                        pWavesFX_Preset_GetParameter(_wfx, MAAP_IVOLUME_ACTIVE, ref dblValue, i, j);
-                        pWavesFX_Preset_GetParameter(_wfx, MAAP_LEVELER_ACTIVE, ref dblValue2, i, j);
+                        if (!pWavesFX_Preset_GetParameter(_wfx, MAAP_IVOLUME_ACTIVE, ref dblValue, i, j)
+                            || !pWavesFX_Preset_GetParameter(_wfx, MAAP_LEVELER_ACTIVE, ref dblValue2, i, j))
+                            return false;
                         // A parameter read of exactly 0 means that feature is off; any nonzero
-                        // value counts as on. Failed reads leave 0 and so count as off.
+                        // value counts as on.
                         if (0 == dblValue)
                         {
                             uType |= (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_MAXXVOLUME_OFF;
@@ -298,13 +303,15 @@ namespace CalneMex
                         else
                         {
                             double dblValue3 = 0;
-                            pWavesFX_Preset_GetParameter(_wfx, MAAP_IVOLUME_LEVELER_SELECT, ref dblValue3, i, j);
+                            if (!pWavesFX_Preset_GetParameter(_wfx, MAAP_IVOLUME_LEVELER_SELECT, ref dblValue3, i, j))
+                                return false;
                             // Example: volume on, leveler on, select 0 gives type 0x08; volume
                             // off, leveler on, select 1 gives 0x02 | 0x10 = 0x12.
                             uType |= (0 == dblValue3 ? (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_LEVELER_NORMAL : (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_LEVELER_MIDNIGHT);
                         }
                     }
-                    pWavesFX_Preset_SetType(_wfx, i, j, uType);
+                    if (!pWavesFX_Preset_SetType(_wfx, i, j, uType))
+                        return false;
                 }
             }
             return true;
