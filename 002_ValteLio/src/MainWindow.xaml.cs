@@ -51,7 +51,7 @@ namespace ValteLio
 
             InitializeComponent();
 
-            // Only the CLR setter of ImagePath builds the tile.
+            // Setting ImagePath builds the tile.
             powerLaunchControl.ImagePath = "Power.jpg";
             powerLaunchControl.AppPath = "powercfg.cpl";
 

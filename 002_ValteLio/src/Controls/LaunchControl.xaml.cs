@@ -18,10 +18,8 @@ namespace ValteLio.Controls
       get { return (string)GetValue(ImagePathProperty); }
       set
       {
-        // Only this CLR setter rebuilds the tile; XAML and bindings set the dependency property
-        // without passing through it.
+        // The property's changed callback rebuilds the tile, so XAML and bindings rebuild it too.
         SetValue(ImagePathProperty, value);
-        SettingUpdateImage();
       }
     }
 
@@ -31,7 +29,7 @@ namespace ValteLio.Controls
 
     public static DependencyProperty ImagePathProperty =
             DependencyProperty.Register("ImagePath",
-                typeof(string), typeof(LaunchControl), new PropertyMetadata(null));
+                typeof(string), typeof(LaunchControl), new PropertyMetadata(null, (d, e) => ((LaunchControl)d).SettingUpdateImage()));
 
     public LaunchControl()
     {
@@ -39,7 +37,7 @@ namespace ValteLio.Controls
     }
 
     /// <summary>
-    /// Each call adds another tile to mainGrid, and tiles from earlier calls stay.
+    /// Each call replaces the tile in mainGrid.
     /// </summary>
     public void SettingUpdateImage()
     {
@@ -62,6 +60,7 @@ namespace ValteLio.Controls
       curContentControl3D.BackContent = curSettingBContent;
       curContentControl3D.AnimationLength = 300;
 
+      mainGrid.Children.Clear();
       mainGrid.Children.Add(curContentControl3D);
       curContentControl3D.RotationFinishEvent += curContentControl3D_RotationFinishEvent;
     }
