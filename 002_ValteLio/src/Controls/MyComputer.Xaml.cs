@@ -32,7 +32,9 @@ namespace ValteLio.Controls
 
         private void MyComputer_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            Run();
+            // A finger also raises this event, promoted from TouchUp, which has run already.
+            if (e.StylusDevice == null || e.StylusDevice.TabletDevice.Type != TabletDeviceType.Touch)
+                Run();
         }
 
         void Run()

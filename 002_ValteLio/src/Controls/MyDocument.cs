@@ -21,7 +21,9 @@ namespace ValteLio.Controls
 
         private void MyDocument_MouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            Run();
+            // A finger also raises this event, promoted from TouchUp, which has run already.
+            if (e.StylusDevice == null || e.StylusDevice.TabletDevice.Type != TabletDeviceType.Touch)
+                Run();
         }
 
         private void MyDocument_TouchUp(object sender, TouchEventArgs e)

@@ -65,7 +65,9 @@ namespace ValteLio.Controls
 
     private void HibernateTBK_MouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
     {
-      DoRestart();
+      // A finger also raises this event, promoted from TouchUp, which has run already.
+      if (e.StylusDevice == null || e.StylusDevice.TabletDevice.Type != TabletDeviceType.Touch)
+        DoRestart();
     }
 
     private void DoRestart()
@@ -88,7 +90,9 @@ namespace ValteLio.Controls
 
     private void SuspendTBK_MouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
     {
-      DoSleep();
+      // A finger also raises this event, promoted from TouchUp, which has run already.
+      if (e.StylusDevice == null || e.StylusDevice.TabletDevice.Type != TabletDeviceType.Touch)
+        DoSleep();
     }
 
     private void shutDownTBK_TouchUp_1(object sender, TouchEventArgs e)
@@ -98,7 +102,9 @@ namespace ValteLio.Controls
 
     private void shutDownTBK_MouseLeftButtonUp_1(object sender, MouseButtonEventArgs e)
     {
-      DoShutdown();
+      // A finger also raises this event, promoted from TouchUp, which has run already.
+      if (e.StylusDevice == null || e.StylusDevice.TabletDevice.Type != TabletDeviceType.Touch)
+        DoShutdown();
     }
 
     private void DoSleep()
