@@ -24,14 +24,6 @@ namespace ValteLio.Tests
             return File.Exists(changes) ? File.ReadAllLines(changes) : new string[0];
         }
 
-        /// <summary>Polls the stand-in's changes for up to ten seconds.</summary>
-        private void WaitFor(Func<string[], bool> done)
-        {
-            for (int i = 0; i < 200 && !done(Changes()); i++)
-                Thread.Sleep(50);
-            Assert.True(done(Changes()), string.Join("\n", Changes()));
-        }
-
         [Fact]
         public void CloseLidActionSetsDoNothingInEverySchemeAndKeepsTheActiveOne()
         {
@@ -43,10 +35,25 @@ namespace ValteLio.Tests
             runner.StartToRun();
 
             Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
-            WaitFor(lines => ListedSchemes.All(guid =>
-                lines.Contains("ac " + guid + " SUB_BUTTONS LIDACTION 000") && lines.Contains("dc " + guid + " SUB_BUTTONS LIDACTION 000"))
-                && lines.Count(line => line == "active " + BatterySaving) == 2);
-            Assert.Equal("active " + BatterySaving, Changes().Last(line => line.StartsWith("active ")));
+            // By the finish event every change is made, and the active scheme is set after them.
+            string[] lines = Changes();
+            Assert.All(ListedSchemes, guid => Assert.Contains("ac " + guid + " SUB_BUTTONS LIDACTION 000", lines));
+            Assert.All(ListedSchemes, guid => Assert.Contains("dc " + guid + " SUB_BUTTONS LIDACTION 000", lines));
+            Assert.Equal(2, lines.Count(line => line == "active " + BatterySaving));
+            Assert.Equal("active " + BatterySaving, lines.Last());
+        }
+
+        [Fact]
+        public void CloseLidActionStopsAfterTenMoreTriesWhenTheActiveSchemeHasNoMarker()
+        {
+            // powercfg in French writes "GUID ... : " with a space before the colon.
+            string folder = StandIns.WithTool("powercfg", "echo \"$1\" >> \"$(dirname \"$0\")/runs\"\n"
+                + "echo \"GUID du mode de gestion de l'alimentation : " + BatterySaving + "  (Economiseur)\"", () =>
+            {
+                new RunPowerDoNothng().StartToRun();
+                Thread.Sleep(3000);
+            });
+            Assert.Equal(Enumerable.Repeat("-getactivescheme", 11), File.ReadAllLines(Path.Combine(folder, "runs")));
         }
 
         [Fact]

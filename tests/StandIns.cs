@@ -26,6 +26,28 @@ namespace ValteLio.Tests
             Environment.SetEnvironmentVariable("MXT_STATE", Path.Combine(OutputFolder, "MxtUpdater.state"));
         }
 
+        /// <summary>
+        /// Runs action with a new folder as the current one, holding the shell script tool, which
+        /// Process finds there before the stand-in on PATH. Returns the folder.
+        /// </summary>
+        public static string WithTool(string tool, string script, Action action)
+        {
+            string folder = Directory.CreateTempSubdirectory().FullName;
+            File.WriteAllText(Path.Combine(folder, tool), "#!/bin/sh\n" + script + "\n");
+            File.SetUnixFileMode(Path.Combine(folder, tool), UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
+            string current = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(folder);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(current);
+            }
+            return folder;
+        }
+
         /// <summary>Back to the MaxxAudio stand-in's first state: every preset on, sound mode 0.</summary>
         public static void ResetDevice()
         {

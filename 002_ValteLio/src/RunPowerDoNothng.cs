@@ -46,17 +46,18 @@ namespace ValteLio
                     _activeScheme = oResult.Substring(beginIndex + keyWord.Length, 36);
                     SetPowercfgList();
                 }
-                else
+                else if (getactiveschemeRepeatCount < 10)
                 {
-                    // When the output has no "GUID: " marker, this retries with no limit; only
-                    // exceptions count against the 10-try limit.
+                    // Output with no "GUID: " marker counts against the same 10-try limit as
+                    // exceptions.
+                    getactiveschemeRepeatCount++;
                     StartToRun();
                 }
             }
             catch
             {
-                // Each caught exception allows at most 10 extra tries. After that the run stops
-                // quietly and the finish event is never raised.
+                // Each failed try allows at most 10 extra tries. After that the run stops quietly
+                // and the finish event is never raised.
                 if (getactiveschemeRepeatCount < 10)
                 {
                     getactiveschemeRepeatCount++;
@@ -81,9 +82,7 @@ namespace ValteLio
             {
                 string oResult = (string)result;
                 
-                // This test is "> 0", so a marker at index 0 counts as not found and the list is
-                // requested again.
-                if (oResult.IndexOf(keyWord) > 0)
+                if (oResult.IndexOf(keyWord) >= 0)
                 {
                     List<string> guidList = GetGuidList(oResult);
                     foreach (string str in guidList)
@@ -98,8 +97,9 @@ namespace ValteLio
                         RunPowerDoNothingFinishEvent(); 
                     }
                 }
-                else
+                else if (getPowercfgListRepeatCount < 10)
                 {
+                    getPowercfgListRepeatCount++;
                     SetPowercfgList();
                 }
             }
@@ -118,7 +118,7 @@ namespace ValteLio
             int beginIndex = outputStr.IndexOf(keyWord);
             List<string> guidList = new List<string>();
             // The search resumes one character past the last match, so each GUID is added once.
-            while (beginIndex > 0)
+            while (beginIndex >= 0)
             {
                 string activeBalance = outputStr.Substring(beginIndex + keyWord.Length,36);
                 guidList.Add(activeBalance);
@@ -140,15 +140,18 @@ namespace ValteLio
         {
             try
             {
-                // Fire and forget: it neither waits for exit nor reads the exit code, so the
-                // commands may still be running when later calls start.
-                Process process1 = new Process()
+                // Each command is waited for, up to the workers' 10000, so the changes are made
+                // before the scheme is made active again; the exit code is not read.
+                using (Process process1 = new Process()
                 {
                     StartInfo = { FileName = fileNmae, 
                         Arguments = obj, UseShellExecute = false,  
                         CreateNoWindow = true }
-                };
-                process1.Start();
+                })
+                {
+                    process1.Start();
+                    process1.WaitForExit(10000);
+                }
             }
             catch (Exception)
             { ;}
