@@ -44,5 +44,11 @@ namespace ValteLio.Tests
             Assert.False(touchPanel.SetStatus(false));
             Assert.False(File.Exists(registers));
         }
+
+        [Fact]
+        public void ControllerNotFoundIsNotSupported()
+        {
+            StandIns.WithTool("MxtUpdater_x64.exe", "echo 'No device'", () => Assert.False(new AtmelClass().IsSupport()));
+        }
     }
 }

@@ -29,9 +29,9 @@ namespace Atmel_Sample
 
         private void CaptureBaseInfo(string outStr)
         {
-            // Empty output, such as when the tool fails to start, leaves Version, Build and
-            // Registry empty.
-            if (outStr.Length > 0)
+            // Output without both labels, such as an error or none when the tool fails to start,
+            // leaves Version, Build and Registry empty.
+            if (outStr.IndexOf(this.tmpVersion) >= 0 && outStr.IndexOf(this.tmpBuild) >= 0)
             {
                 var num = outStr.IndexOf(this.tmpVersion);
                 // Reads fixed widths after the tab-padded labels: three characters for the version
@@ -76,6 +76,9 @@ namespace Atmel_Sample
                     CreateNoWindow = true
                 }))
                 {
+                    // Standard error is drained in the background, so a full pipe cannot stop
+                    // the tool.
+                    process.BeginErrorReadLine();
                     using (var standardOutput = process.StandardOutput)
                     {
                         text = standardOutput.ReadToEnd();
@@ -130,13 +133,12 @@ namespace Atmel_Sample
         }
 
         /// <summary>
-        /// Any "00" in the output counts as disabled, so empty output from a failed run counts as
-        /// enabled.
+        /// Any "00" in the output counts as disabled, and so does empty output from a failed run.
         /// </summary>
         public bool IsEnable()
         {
             var text = this.RunAtmelExe("-regr " + this.Registry + " 0x1");
-            return text.IndexOf("00") < 0;
+            return text.Length > 0 && text.IndexOf("00") < 0;
         }
     }
 }
