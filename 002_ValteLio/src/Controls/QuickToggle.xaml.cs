@@ -293,7 +293,7 @@ namespace ValteLio.Controls
         private bool get_current_airplane_mode_state()
         {
             Microsoft.Win32.RegistryKey localMachine = Microsoft.Win32.Registry.LocalMachine;
-            Microsoft.Win32.RegistryKey registryKey = localMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\RadioManagement\\SystemRadioState", false);
+            using Microsoft.Win32.RegistryKey registryKey = localMachine.OpenSubKey("SYSTEM\\CurrentControlSet\\Control\\RadioManagement\\SystemRadioState", false);
             if (registryKey == null)
             {
                 throw new Exception("Can't get airplanet mode status");
@@ -512,9 +512,8 @@ namespace ValteLio.Controls
             }
 
             Process _process = new Process();
-            // The path depends on Environment.CurrentDirectory, not the executable's folder, so a
-            // changed working directory makes the tool unfindable.
-            _process.StartInfo.FileName = Path.Combine(Environment.CurrentDirectory, "TouchPadConsole.exe");
+            // The tool is looked for in the program's folder, whatever the working directory.
+            _process.StartInfo.FileName = Path.Combine(StaticTools.CurrentDirectory, "TouchPadConsole.exe");
             _process.StartInfo.Arguments = cmdText;
             _process.StartInfo.UseShellExecute = false;
             _process.StartInfo.RedirectStandardInput = true;
@@ -790,9 +789,10 @@ namespace ValteLio.Controls
             isAudioDrag_ = true;
             StaticTools.StopScroll = true;
             IsMute = false;
-            // Starting a drag unmutes immediately so the new level is audible; device is not
-            // null-checked here, unlike buttonVoice__Click.
-            device.AudioEndpointVolume.Mute = IsMute;
+            // Starting a drag unmutes immediately so the new level is audible; with no device only
+            // the icon changes.
+            if (device != null)
+                device.AudioEndpointVolume.Mute = IsMute;
             e.Handled = true;
         }
 
@@ -805,7 +805,7 @@ namespace ValteLio.Controls
         private void thumb_dragDelta(object sender, DragDeltaEventArgs e)
         {
             Slider r = e.Source as Slider;
-            if (r == null)
+            if (r == null || device == null)
                 return;
 
             // Slider range is 0 to 100 and the endpoint takes a scalar from 0 to 1, e.g. 45
@@ -830,7 +830,7 @@ namespace ValteLio.Controls
                     return;
 
                 Slider r = sender as Slider;
-                if (r == null)
+                if (r == null || device == null)
                     return;
                 // Any volume change made through the slider (click or keyboard, not drag) also
                 // unmutes, matching the drag path in AudioThumb_dragStart.
@@ -878,14 +878,14 @@ namespace ValteLio.Controls
 
         private void get_curBrightness(bool noDispatcher)
         {
-            int currentBrightness = 0;
+            int currentBrightness = int.MinValue;
 
             try
             {
-                ManagementClass wmi = new ManagementClass("root\\WMI", "WmiMonitorBrightness", null);
+                using ManagementClass wmi = new ManagementClass("root\\WMI", "WmiMonitorBrightness", null);
                 if (wmi != null)
                 {
-                    ManagementObjectCollection instances = wmi.GetInstances();
+                    using ManagementObjectCollection instances = wmi.GetInstances();
 
                     foreach (ManagementObject instance in instances)
                     {
@@ -899,6 +899,7 @@ namespace ValteLio.Controls
                                     break;
                             }
                         }
+                        instance.Dispose();
                     }
                 }
             }
@@ -906,9 +907,8 @@ namespace ValteLio.Controls
             {
             }
 
-            // currentBrightness starts at 0 and a failed WMI read leaves it at 0, so this guard
-            // only catches int.MinValue itself; a failed read therefore still pushes 0 to the
-            // slider unless a drag or host callback is in progress.
+            // currentBrightness starts at int.MinValue, so a failed WMI read or one with no
+            // instances leaves the slider as it is.
             if (currentBrightness == int.MinValue)
                 return;
 
