@@ -44,7 +44,7 @@ namespace ValteLio.Tests
         }
 
         [Fact]
-        public void CloseLidActionStopsAfterTenMoreTriesWhenTheActiveSchemeHasNoMarker()
+        public void CloseLidActionStopsAfterTenMoreTriesWhenTheOutputHasNoMarker()
         {
             // powercfg in French writes "GUID ... : " with a space before the colon.
             string folder = StandIns.WithTool("powercfg", "echo \"$1\" >> \"$(dirname \"$0\")/runs\"\n"
@@ -54,6 +54,16 @@ namespace ValteLio.Tests
                 Thread.Sleep(3000);
             });
             Assert.Equal(Enumerable.Repeat("-getactivescheme", 11), File.ReadAllLines(Path.Combine(folder, "runs")));
+
+            // A failing list is asked for ten more times too.
+            folder = StandIns.WithTool("powercfg", "echo \"$1\" >> \"$(dirname \"$0\")/runs\"\n"
+                + "[ \"$1\" = -list ] && { echo 'An unexpected error condition has occurred.'; exit 1; }\n"
+                + "echo \"Power Scheme GUID: " + BatterySaving + "  (Power saver)\"", () =>
+            {
+                new RunPowerDoNothng().StartToRun();
+                Thread.Sleep(3000);
+            });
+            Assert.Equal(Enumerable.Repeat("-list", 11).Prepend("-getactivescheme"), File.ReadAllLines(Path.Combine(folder, "runs")));
         }
 
         [Fact]
