@@ -63,7 +63,7 @@ namespace ValteLio
             // SHAppBarMessage uses cbSize to know the struct version, so it must be set before
             // every call.
             msgData.cbSize = (uint)Marshal.SizeOf(msgData);
-            msgData.hWnd = FindWindow("System_TrayWnd", null);
+            msgData.hWnd = FindWindow("Shell_TrayWnd", null);
             msgData.lParam = (int)mode;
             // SetState replaces the whole state: passing AutoHide alone also clears AlwaysOnTop.
             SHAppBarMessage((uint)AppBarMessages.SetState, ref msgData);
