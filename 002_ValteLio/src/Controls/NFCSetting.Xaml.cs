@@ -47,13 +47,13 @@ namespace ValteLio.Controls
                     if (File.Exists(filepath))
                     {
                         StaticTools.RunProcessWithShow(filepath, true);
+                        // As with the other tiles, the window closes once the tool is launched;
+                        // when the tool is missing it stays open.
+                        StaticTools.RootWindow.SetClose();
                     }
                     else
                     {
                         MessageBox.Show("NFCSetting does not exist");
-                        // The window closes only when the tool is missing; a successful launch
-                        // leaves it open.
-                        StaticTools.RootWindow.SetClose();
                     }
                 }
             }
