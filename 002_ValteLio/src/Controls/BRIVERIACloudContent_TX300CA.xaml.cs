@@ -22,6 +22,12 @@ namespace ValteLio.Controls
 			this.SourceInitialized += new EventHandler(BRIVERIACloudContent_TX300CA_SourceInitialized);
 			StaticTools.RootWindow.Closed += new System.EventHandler(RootWindow_Closed);
 			StaticTools.RootWindow.ResolutionChangeEvent += new MainWindow.ResolutionChangeHandler(RootWindow_ResolutionChangeEvent);
+			// Once closed, the dialog lets go of the root window's events.
+			this.Closed += (sender, e) =>
+			{
+				StaticTools.RootWindow.Closed -= RootWindow_Closed;
+				StaticTools.RootWindow.ResolutionChangeEvent -= RootWindow_ResolutionChangeEvent;
+			};
 		}
 
 		/// <summary>

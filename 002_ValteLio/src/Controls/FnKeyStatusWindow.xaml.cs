@@ -39,8 +39,9 @@ namespace ValteLio.Controls
       // false.
       AfterSelectPanel();
 
-      // This dialog closes along with the root window.
+      // This dialog closes along with the root window, and lets go of it once closed.
       StaticTools.RootWindow.Closed += RootWindow_Closed;
+      Closed += (closedSender, closedArgs) => StaticTools.RootWindow.Closed -= RootWindow_Closed;
       // 權宜之計
       _multiFunctionKey = StaticTools.GetMultiFunctionKey();
     }
@@ -120,7 +121,7 @@ namespace ValteLio.Controls
           int[] userBasedSchemeReturn = new int[1];
           // Multi key sends 0, single mode sends 2.
           int userBasedSchemeValue = enableMultiFNKey ? 0 : 2;
-          Two_WMIMethod_INT((int)ParserMethodStr("SVED"),
+          sucess = Two_WMIMethod_INT((int)ParserMethodStr("SVED"),
                                                 (int)new Int32Converter().ConvertFromString("0x00100022"),
                                                 userBasedSchemeValue,
                                                 userBasedSchemeReturn);

@@ -46,6 +46,12 @@ namespace ValteLio.Controls
 			StaticTools.RootWindow.Closed += this.RootWindow_Closed;
 			this.SourceInitialized += MaxxAudioWindows2_SourceInitialized;
             StaticTools.RootWindow.ResolutionChangeEvent += RootWindow_ResolutionChangeEvent;
+            // Once closed, the dialog lets go of the root window's events.
+            this.Closed += (sender, e) =>
+            {
+                StaticTools.RootWindow.Closed -= RootWindow_Closed;
+                StaticTools.RootWindow.ResolutionChangeEvent -= RootWindow_ResolutionChangeEvent;
+            };
 
             _DelayShowMainWindow = new System.Windows.Threading.DispatcherTimer();
             _DelayShowMainWindow.Interval = new TimeSpan(0, 0, 0, 0, 100);
@@ -98,19 +104,6 @@ namespace ValteLio.Controls
                 double pw = StaticTools.PercentWidth * 0.5;
                 double ph = StaticTools.PercentHeight * 0.5;
 
-                if (App.strCurLanguage.Contains("it-IT"))
-                {
-                    MusicTextBlock.FontSize = 54 * pw;
-                    MovieTextBlock.FontSize = 54 * pw;
-                    RecordingTextBlock.FontSize = 54 * pw;
-                    GamingTextBlock.FontSize = 54 * pw;
-                    SpeechTextBlock.FontSize = 54 * pw;
-                }
-                else if (App.strCurLanguage.Contains("pt-PT"))
-                {
-                    DoneTextBlock.FontSize = 78 * pw; ;
-                }
-
                 this.Width = 1834 * pw;
                 this.Height = 1288 * ph;
                 this.closeBtn.Width = 68 * pw;
@@ -125,22 +118,22 @@ namespace ValteLio.Controls
                 this.DoneTextBlock.FontSize = 48 * pw;
 
                 this.DoneBtn.Margin = new System.Windows.Thickness(0, 0, 90 * pw, 0);
-            }
-            else
-            {
+                // The language sizes come last, so the shared sizes above don't replace them.
                 if (App.strCurLanguage.Contains("it-IT"))
                 {
-                    MusicTextBlock.FontSize = 18 / dpi.M11;
-                    MovieTextBlock.FontSize = 18 / dpi.M11;
-                    RecordingTextBlock.FontSize = 18 / dpi.M11;
-                    GamingTextBlock.FontSize = 18 / dpi.M11;
-                    SpeechTextBlock.FontSize = 18 / dpi.M11;
+                    MusicTextBlock.FontSize = 54 * pw;
+                    MovieTextBlock.FontSize = 54 * pw;
+                    RecordingTextBlock.FontSize = 54 * pw;
+                    GamingTextBlock.FontSize = 54 * pw;
+                    SpeechTextBlock.FontSize = 54 * pw;
                 }
                 else if (App.strCurLanguage.Contains("pt-PT"))
                 {
-                    DoneTextBlock.FontSize = 26 / dpi.M11;
+                    DoneTextBlock.FontSize = 78 * pw; ;
                 }
-
+            }
+            else
+            {
                 this.Width = 651 / dpi.M11;
                 this.Height = 454 / dpi.M22;
                 this.closeBtn.Width = 30 / dpi.M11;
@@ -155,6 +148,19 @@ namespace ValteLio.Controls
                 this.DoneTextBlock.FontSize = 20 / dpi.M11;
 
                 this.DoneBtn.Margin = new System.Windows.Thickness(0, 0, 30 / dpi.M11, 0);
+                // The language sizes come last, so the shared sizes above don't replace them.
+                if (App.strCurLanguage.Contains("it-IT"))
+                {
+                    MusicTextBlock.FontSize = 18 / dpi.M11;
+                    MovieTextBlock.FontSize = 18 / dpi.M11;
+                    RecordingTextBlock.FontSize = 18 / dpi.M11;
+                    GamingTextBlock.FontSize = 18 / dpi.M11;
+                    SpeechTextBlock.FontSize = 18 / dpi.M11;
+                }
+                else if (App.strCurLanguage.Contains("pt-PT"))
+                {
+                    DoneTextBlock.FontSize = 26 / dpi.M11;
+                }
             }
 		
             
@@ -178,8 +184,8 @@ namespace ValteLio.Controls
             IntPtr hwnd = helper.Handle;
 
             // Runs once the window handle exists, which the style change needs. The tool-window
-            // style keeps the dialog off the taskbar and the Alt+Tab list.
-            Win32Api.SetWindowLong(hwnd, Win32Api.GWL_EXSTYLE, WS_EX_TOOLWINDOW);
+            // style, added to the window's own, keeps the dialog off the taskbar and the Alt+Tab list.
+            Win32Api.SetWindowLong(hwnd, Win32Api.GWL_EXSTYLE, Win32Api.GetWindowLong(hwnd, Win32Api.GWL_EXSTYLE) | WS_EX_TOOLWINDOW);
 
             // The buttons stay disabled until the current setting is read, so a click can't
             // compare against defaults or overwrite the device before that.
@@ -278,8 +284,9 @@ namespace ValteLio.Controls
                 _background.CancelAsync();
 
 			// Writes to the device only when something changed since the setting was read, so
-			// closing after no clicks costs no device call.
-			if (_firstOn != _on || _firstType != _currType)
+			// closing after no clicks costs no device call. While the read still runs the buttons
+			// are disabled, nothing was changed, and the fields may be half written.
+			if ((_background == null || !_background.IsBusy) && (_firstOn != _on || _firstType != _currType))
 			{
 				BriveriaMaxxAudioManager.InitMaxxAudioManager();
 				// Restores a dialog that opened with the enhancement on to its first preset. One
