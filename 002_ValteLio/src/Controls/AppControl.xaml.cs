@@ -136,7 +136,7 @@ namespace ValteLio.Controls
                 // This changes the current directory for the whole process and leaves it changed,
                 // so that the started program resolves relative paths against its own folder.
                 System.IO.Directory.SetCurrentDirectory(System.IO.Path.GetDirectoryName(_launchPath));
-                System.Diagnostics.Process.Start(_launchPath);
+                System.Diagnostics.Process.Start(_launchPath)?.Dispose();
                 if (LaunchAppFinishEvent != null)
                 {
                     LaunchAppFinishEvent();

@@ -154,8 +154,10 @@ namespace ValteLio.Controls {
         public void RegisterFileSystemWatcher()
         {
             string fileName = _applicationDataFolderPath + "\\BRIVERIA\\InstantOn\\InsOnWMIResult.ini";
-            // A watcher is created only if the file already exists at registration time. If the
-            // file appears later, nothing is watched until the next show event re-registers.
+            // An earlier watcher is disposed first. A watcher is created only if the file already
+            // exists at registration time. If the file appears later, nothing is watched until the
+            // next show event re-registers.
+            UnRegisterFileSystemWatcher();
             if (!System.IO.File.Exists(fileName))
                 return; // Create a new FileSystemWatcher and set its properties.
             watcher = new System.IO.FileSystemWatcher();
@@ -208,6 +210,8 @@ namespace ValteLio.Controls {
         public void RegisterFileSystemWatcher_P4G()
         {
             string fileName = _applicationDataFolderPath + "\\BRIVERIA\\P4G\\P4GUI.INI";
+            // An earlier watcher is disposed first.
+            UnRegisterFileSystemWatcher_P4G();
             if (!System.IO.File.Exists(fileName))
                 return; // Create a new FileSystemWatcher and set its properties.
             watcher_p4g = new System.IO.FileSystemWatcher();
