@@ -7,7 +7,7 @@ namespace ValteLio.Tests
 {
     /// <summary>
     /// The MaxxAudio dialog's device calls and the root window's reading of the setting, over
-    /// part 001 and the MaxxAudio stand-ins.
+    /// CalneMex and the MaxxAudio stand-ins.
     /// </summary>
     public class MaxxAudioDialogTests
     {
