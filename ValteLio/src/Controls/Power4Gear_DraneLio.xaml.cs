@@ -10,38 +10,7 @@ using ValteLio.Controls;
 namespace ValteLio.Controls {
     
     
-    /// <summary>
-    /// Power4Gear_DraneLio
-    /// </summary>
-    public class Power4Gear_DraneLio : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
-        
-        internal System.Windows.Controls.Grid mainGrid;
-        
-        internal System.Windows.Controls.Grid mainGridRow1;
-        
-        internal System.Windows.Controls.TextBlock power4GearTBK;
-        
-        internal System.Windows.Controls.Button switchTransparentBTN;
-        
-        internal System.Windows.Controls.TextBlock offTBK;
-        
-        internal ValteLio.Controls.Power4GearStatusControl Power4GearStatusCTRL;
-        
-        internal System.Windows.Controls.TextBlock onTBK;
-        
-        internal System.Windows.Controls.TextBlock StandTBK;
-        
-        internal System.Windows.Controls.TextBlock StandResultTBK;
-        
-        internal System.Windows.Controls.StackPanel stackPanelBattery;
-        
-        internal System.Windows.Controls.Image batteryStatusImage;
-        
-        internal System.Windows.Controls.TextBlock BatteryRemainTBX;
-        
-        internal System.Windows.Controls.TextBlock ItemTitle;
-        
-        private bool _contentLoaded;
+    public partial class Power4Gear_DraneLio : System.Windows.Controls.UserControl {
         
         private string _power4GearBatterySavingGuid = "df011ed9-9131-49b9-8090-46963cfb65ce";
 
@@ -779,69 +748,5 @@ namespace ValteLio.Controls {
 
         System.IO.FileSystemWatcher watcher;
         System.IO.FileSystemWatcher watcher_p4g;
-
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/DraneLio;component/controls/power4gear_dranelio.xaml", System.UriKind.Relative);
-            
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-        }
-        
-        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.mainGrid = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 2:
-            this.mainGridRow1 = ((System.Windows.Controls.Grid)(target));
-            return;
-            case 3:
-            this.power4GearTBK = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 4:
-            this.switchTransparentBTN = ((System.Windows.Controls.Button)(target));
-            return;
-            case 5:
-            this.offTBK = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 6:
-            this.Power4GearStatusCTRL = ((ValteLio.Controls.Power4GearStatusControl)(target));
-            return;
-            case 7:
-            this.onTBK = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 8:
-            this.StandTBK = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 9:
-            this.StandResultTBK = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 10:
-            this.stackPanelBattery = ((System.Windows.Controls.StackPanel)(target));
-            return;
-            case 11:
-            this.batteryStatusImage = ((System.Windows.Controls.Image)(target));
-            return;
-            case 12:
-            this.BatteryRemainTBX = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 13:
-            this.ItemTitle = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            }
-            this._contentLoaded = true;
-        }
     }
 }
