@@ -14,7 +14,7 @@ namespace CalneMex
         /// <summary>
         /// Module handle; IntPtr.Zero means no library is loaded and no export delegates are bound.
         /// </summary>
-        nint hTPLib = IntPtr.Zero;
+        nint hLibrary = IntPtr.Zero;
         /// <summary>
         /// Session handle returned by WavesFX_Initialize; zero means no session, and every preset
         /// method checks it first.
@@ -52,7 +52,7 @@ namespace CalneMex
         /// </summary>
         public bool LoadMaxxAudioLibrary()
         {
-            if (hTPLib != IntPtr.Zero)
+            if (hLibrary != IntPtr.Zero)
                 return true;
             // The library is expected beside the entry executable; GetEntryAssembly is null when
             // hosted from unmanaged code, which would throw here.
@@ -67,71 +67,71 @@ namespace CalneMex
             {
                 briveriaPath = briveriaPath + "\\MaxxAudioAPOShell.dll";
             }
-            hTPLib = DLLWrapper.LoadLibrary(briveriaPath);
-            if (hTPLib != IntPtr.Zero)
+            hLibrary = DLLWrapper.LoadLibrary(briveriaPath);
+            if (hLibrary != IntPtr.Zero)
             {
-                pWavesFX_Initialize = (WavesFX_Initialize)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Initialize", typeof(WavesFX_Initialize));
+                pWavesFX_Initialize = (WavesFX_Initialize)DLLWrapper.GetFunctionAddress(hLibrary, "WavesFX_Initialize", typeof(WavesFX_Initialize));
                 if (pWavesFX_Initialize == null)
                 {
                     Console.WriteLine("pWavesFX_Initialize fail.");
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hLibrary);
+                    hLibrary = IntPtr.Zero;
                     return false;
                 }
 
-                pWavesFX_Preset_GetType = (WavesFX_Preset_GetType)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_GetType", typeof(WavesFX_Preset_GetType));
+                pWavesFX_Preset_GetType = (WavesFX_Preset_GetType)DLLWrapper.GetFunctionAddress(hLibrary, "WavesFX_Preset_GetType", typeof(WavesFX_Preset_GetType));
                 if (pWavesFX_Preset_GetType == null)
                 {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hLibrary);
+                    hLibrary = IntPtr.Zero;
                     return false;
                 }
 
-                pWavesFX_Preset_GetActive = (WavesFX_Preset_GetActive)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_GetActive", typeof(WavesFX_Preset_GetActive));
+                pWavesFX_Preset_GetActive = (WavesFX_Preset_GetActive)DLLWrapper.GetFunctionAddress(hLibrary, "WavesFX_Preset_GetActive", typeof(WavesFX_Preset_GetActive));
                 if (pWavesFX_Preset_GetActive == null)
                 {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hLibrary);
+                    hLibrary = IntPtr.Zero;
                     return false;
                 }
 
-                pWavesFX_Preset_GetCount = (WavesFX_Preset_GetCount)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_GetCount", typeof(WavesFX_Preset_GetCount));
+                pWavesFX_Preset_GetCount = (WavesFX_Preset_GetCount)DLLWrapper.GetFunctionAddress(hLibrary, "WavesFX_Preset_GetCount", typeof(WavesFX_Preset_GetCount));
                 if (pWavesFX_Preset_GetCount == null)
                 {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hLibrary);
+                    hLibrary = IntPtr.Zero;
                     return false;
                 }
 
-                pWavesFX_Preset_GetParameter = (WavesFX_Preset_GetParameter)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_GetParameter", typeof(WavesFX_Preset_GetParameter));
+                pWavesFX_Preset_GetParameter = (WavesFX_Preset_GetParameter)DLLWrapper.GetFunctionAddress(hLibrary, "WavesFX_Preset_GetParameter", typeof(WavesFX_Preset_GetParameter));
                 if (pWavesFX_Preset_GetParameter == null)
                 {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hLibrary);
+                    hLibrary = IntPtr.Zero;
                     return false;
                 }
 
-                pWavesFX_Preset_SetType = (WavesFX_Preset_SetType)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_SetType", typeof(WavesFX_Preset_SetType));
+                pWavesFX_Preset_SetType = (WavesFX_Preset_SetType)DLLWrapper.GetFunctionAddress(hLibrary, "WavesFX_Preset_SetType", typeof(WavesFX_Preset_SetType));
                 if (pWavesFX_Preset_SetType == null)
                 {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hLibrary);
+                    hLibrary = IntPtr.Zero;
                     return false;
                 }
 
-                pWavesFX_Preset_SetActive = (WavesFX_Preset_SetActive)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Preset_SetActive", typeof(WavesFX_Preset_SetActive));
+                pWavesFX_Preset_SetActive = (WavesFX_Preset_SetActive)DLLWrapper.GetFunctionAddress(hLibrary, "WavesFX_Preset_SetActive", typeof(WavesFX_Preset_SetActive));
                 if (pWavesFX_Preset_SetActive == null)
                 {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hLibrary);
+                    hLibrary = IntPtr.Zero;
                     return false;
                 }
 
-                pWavesFX_Uninitialize = (WavesFX_Uninitialize)DLLWrapper.GetFunctionAddress(hTPLib, "WavesFX_Uninitialize", typeof(WavesFX_Uninitialize));
+                pWavesFX_Uninitialize = (WavesFX_Uninitialize)DLLWrapper.GetFunctionAddress(hLibrary, "WavesFX_Uninitialize", typeof(WavesFX_Uninitialize));
                 if (pWavesFX_Uninitialize == null)
                 {
-                    DLLWrapper.FreeLibrary(hTPLib);
-                    hTPLib = IntPtr.Zero;
+                    DLLWrapper.FreeLibrary(hLibrary);
+                    hLibrary = IntPtr.Zero;
                     return false;
                 }
             }
@@ -149,10 +149,10 @@ namespace CalneMex
         /// </summary>
         public bool ReleaseMaxxAudioLibrary()
         {
-            if (hTPLib != IntPtr.Zero)
+            if (hLibrary != IntPtr.Zero)
             {
-                DLLWrapper.FreeLibrary(hTPLib);
-                hTPLib = IntPtr.Zero;
+                DLLWrapper.FreeLibrary(hLibrary);
+                hLibrary = IntPtr.Zero;
                 pWavesFX_Initialize = null;
                 pWavesFX_Preset_GetType = null;
                 pWavesFX_Preset_GetActive = null;
@@ -213,9 +213,8 @@ namespace CalneMex
         {
             if (_wfx == IntPtr.Zero || pWavesFX_Preset_SetActive == null)
                 return false;
-            // Output mode -1 is passed as MODE_CURRENT, changing the sound mode for the current
-            // output only.
-            return pWavesFX_Preset_SetActive(_wfx, -1, nSoundMode);
+            // MODE_CURRENT changes the sound mode for the current output only.
+            return pWavesFX_Preset_SetActive(_wfx, (int)MODE.MODE_CURRENT, nSoundMode);
         }
 
         public enum MODE
@@ -225,7 +224,7 @@ namespace CalneMex
         }
 
         /// <summary>
-        /// Reads the type of the current output and sound mode (-1, -1); off only when the
+        /// Reads the type of the current output and sound mode (MODE_CURRENT); off only when the
         /// MAXXAUDIO_OFF bit is set. False is also returned with no session, so false cannot tell
         /// "off" from "not connected", nor from a failed read.
         /// </summary>
@@ -235,7 +234,7 @@ namespace CalneMex
 
             if (_wfx == IntPtr.Zero || pWavesFX_Preset_GetType == null)
                 return false;
-            if (!pWavesFX_Preset_GetType(_wfx, -1, -1, ref uiType))
+            if (!pWavesFX_Preset_GetType(_wfx, (int)MODE.MODE_CURRENT, (int)MODE.MODE_CURRENT, ref uiType))
                 return false;
             if (0 != (uiType & (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_MAXXAUDIO_OFF))
                 return false;
@@ -284,30 +283,30 @@ namespace CalneMex
                     }
                     else
                     {
-                        double dblValue = 0;
-                        double dblValue2 = 0;
-                        if (!pWavesFX_Preset_GetParameter(_wfx, MAAP_IVOLUME_ACTIVE, ref dblValue, i, j)
-                            || !pWavesFX_Preset_GetParameter(_wfx, MAAP_LEVELER_ACTIVE, ref dblValue2, i, j))
+                        double volumeActive = 0;
+                        double levelerActive = 0;
+                        if (!pWavesFX_Preset_GetParameter(_wfx, MAAP_IVOLUME_ACTIVE, ref volumeActive, i, j)
+                            || !pWavesFX_Preset_GetParameter(_wfx, MAAP_LEVELER_ACTIVE, ref levelerActive, i, j))
                             return false;
                         // A parameter read of exactly 0 means that feature is off; any nonzero
                         // value counts as on.
-                        if (0 == dblValue)
+                        if (0 == volumeActive)
                         {
                             uType |= (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_MAXXVOLUME_OFF;
 
                         }
-                        if (0 == dblValue2 )
+                        if (0 == levelerActive )
                         {
                             uType |= (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_LEVELER_OFF;
                         }
                         else
                         {
-                            double dblValue3 = 0;
-                            if (!pWavesFX_Preset_GetParameter(_wfx, MAAP_IVOLUME_LEVELER_SELECT, ref dblValue3, i, j))
+                            double levelerSelect = 0;
+                            if (!pWavesFX_Preset_GetParameter(_wfx, MAAP_IVOLUME_LEVELER_SELECT, ref levelerSelect, i, j))
                                 return false;
                             // Example: volume on, leveler on, select 0 gives type 0x08; volume
                             // off, leveler on, select 1 gives 0x02 | 0x10 = 0x12.
-                            uType |= (0 == dblValue3 ? (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_LEVELER_NORMAL : (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_LEVELER_MIDNIGHT);
+                            uType |= (0 == levelerSelect ? (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_LEVELER_NORMAL : (uint)BRIVERIA_SUBTYPE.BRIVERIA_SUBTYPE_LEVELER_MIDNIGHT);
                         }
                     }
                     if (!pWavesFX_Preset_SetType(_wfx, i, j, uType))
