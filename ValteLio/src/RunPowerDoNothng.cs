@@ -23,13 +23,12 @@ namespace ValteLio
 
         public void StartToRun()
         {
-            ADBWorker ADBWorker1 = new ADBWorker();
-            ADBWorker1.SuccessCallback = Getactivescheme;
+            ADBWorker worker = new ADBWorker();
+            worker.SuccessCallback = Getactivescheme;
             // The timeout is 10000, presumably milliseconds.
-            ADBWorker1.Timeout = 10000;
-            ADBWorker1.WorkerSupportsCancellation = true;
-            string oStr = "powercfg -getactivescheme";
-            ADBWorker1.RunWorkerAsync(oStr);
+            worker.Timeout = 10000;
+            worker.WorkerSupportsCancellation = true;
+            worker.RunWorkerAsync("powercfg -getactivescheme");
         }
         #endregion
         string keyWord = "GUID: ";
@@ -68,12 +67,11 @@ namespace ValteLio
 
         void SetPowercfgList()
         {
-            ADBWorker ADBWorker1 = new ADBWorker();
-            ADBWorker1.SuccessCallback = GetListResult;
-            ADBWorker1.Timeout = 10000;
-            ADBWorker1.WorkerSupportsCancellation = true;
-            string oStr1 = "powercfg -list";
-            ADBWorker1.RunWorkerAsync(oStr1);
+            ADBWorker worker = new ADBWorker();
+            worker.SuccessCallback = GetListResult;
+            worker.Timeout = 10000;
+            worker.WorkerSupportsCancellation = true;
+            worker.RunWorkerAsync("powercfg -list");
         }
 
         void GetListResult(object result)
@@ -120,41 +118,41 @@ namespace ValteLio
             // The search resumes one character past the last match, so each GUID is added once.
             while (beginIndex >= 0)
             {
-                string activeBalance = outputStr.Substring(beginIndex + keyWord.Length,36);
-                guidList.Add(activeBalance);
+                string schemeGuid = outputStr.Substring(beginIndex + keyWord.Length,36);
+                guidList.Add(schemeGuid);
                 beginIndex = outputStr.IndexOf(keyWord, beginIndex + 1);
             }
             return guidList;
         }
         
-        void AfterGetGuid(string activeBalance)
+        void AfterGetGuid(string schemeGuid)
         {
             // 000 sets the lid action to do nothing, both on battery (dc) and on mains (ac).
-            RunProcess("powercfg", " -setdcvalueindex " + activeBalance + " SUB_BUTTONS LIDACTION 000");
-            RunProcess("powercfg", " -setacvalueindex " + activeBalance + " SUB_BUTTONS LIDACTION 000");
+            RunProcess("powercfg", " -setdcvalueindex " + schemeGuid + " SUB_BUTTONS LIDACTION 000");
+            RunProcess("powercfg", " -setacvalueindex " + schemeGuid + " SUB_BUTTONS LIDACTION 000");
             RunProcess("powercfg", " -setdcvalueindex SCHEME_BALANCED SUB_BUTTONS LIDACTION 000");
             RunProcess("powercfg", " -setacvalueindex SCHEME_BALANCED SUB_BUTTONS LIDACTION 000");
         }
 
-        private void RunProcess(string fileNmae, string obj)
+        private void RunProcess(string fileName, string arguments)
         {
             try
             {
                 // Each command is waited for, up to the workers' 10000, so the changes are made
                 // before the scheme is made active again; the exit code is not read.
-                using (Process process1 = new Process()
+                using (Process process = new Process()
                 {
-                    StartInfo = { FileName = fileNmae, 
-                        Arguments = obj, UseShellExecute = false,  
+                    StartInfo = { FileName = fileName, 
+                        Arguments = arguments, UseShellExecute = false,  
                         CreateNoWindow = true }
                 })
                 {
-                    process1.Start();
-                    process1.WaitForExit(10000);
+                    process.Start();
+                    process.WaitForExit(10000);
                 }
             }
             catch (Exception)
-            { ;}
+            { }
         }
 
         string _activeScheme;
