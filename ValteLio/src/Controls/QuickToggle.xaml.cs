@@ -18,24 +18,10 @@ using Microsoft.Win32;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
-using ValteLio;
-using System.Windows.Controls.Primitives;
-using Microsoft.Win32;
-using System.Windows.Media;
-using System.Windows.Media.Animation;
-using System.Windows.Media.Imaging;
-using ValteLio;
-using System.Windows.Media;
-using System.Windows.Media.Animation;
-using System.Windows.Media.Imaging;
-using ValteLio;
 
 namespace ValteLio.Controls
 {
@@ -230,12 +216,11 @@ namespace ValteLio.Controls
                     _touchscreenStatus = ATKMethods.TOUCH_STATUS.TS_DISABLED;
                 UpdateTouchPanelStatusImage();
 
-                bool hasSensor = false;
-                bool result = false;
-                result = GetAutoRotateStates(out hasSensor);
+                bool enableAutoRotate = false;
+                bool hasSensor = GetAutoRotateStates(out enableAutoRotate);
                 // The rotation lock shows unlocked only when a sensor exists and auto-rotate is
                 // enabled.
-                if (result && hasSensor != false)
+                if (hasSensor && enableAutoRotate != false)
                     _autoRotate = true;
                 else
                      _autoRotate = false;                
@@ -309,11 +294,8 @@ namespace ValteLio.Controls
             {
                 throw new Exception("Can't get airplanet mode status");
             }
-            bool b_result = false;
             // Any non-zero radio state counts as airplane mode on.
-            if ((num == 0) ? false : true)
-                b_result = true;
-            return b_result;
+            return num != 0;
         }
 
 
@@ -376,19 +358,17 @@ namespace ValteLio.Controls
         {
             try
             {
-                bool hasSensor = false;
-                bool result = false;
-                result = GetAutoRotateStates(out hasSensor);
+                bool enableAutoRotate = false;
+                bool hasSensor = GetAutoRotateStates(out enableAutoRotate);
                 // GetAutoRotateStates returns whether a sensor exists and puts whether auto-rotate
-                // is enabled in the out parameter; the local named hasSensor actually holds that
-                // enabled flag, and result holds sensor presence.
-                if (!AutoRotate && result != false && !hasSensor)
+                // is enabled in the out parameter.
+                if (!AutoRotate && hasSensor != false && !enableAutoRotate)
                     AutoRotate = !AutoRotate;
                 else if (AutoRotate)
                 {
                     // Turning rotation lock back on is allowed when auto-rotate is reported
                     // enabled or when no sensor state could be read.
-                    if ((result && hasSensor != false) || (!result))
+                    if ((hasSensor && enableAutoRotate != false) || (!hasSensor))
                         AutoRotate = !AutoRotate;
                 }
                 ResetRefreshTimer();
@@ -759,7 +739,7 @@ namespace ValteLio.Controls
             if (isAudioDrag_ || _volumeNotification)
                 return; 
 
-            double changedValue=(double)(data.MasterVolume * 100);
+            double changedValue = data.MasterVolume * 100;
             Action action = () =>
             {
                 //while dragging the AudioEndpointVolume might goes one pace slower
@@ -848,7 +828,7 @@ namespace ValteLio.Controls
         #region Brightness
 
         bool getCurBrightnessSetSliderValue = false;
-        bool isBrightnessHostCallBacl_ = false;
+        bool isBrightnessHostCallBack_ = false;
 
         public void SetMonitorEvent()
         {
@@ -915,7 +895,7 @@ namespace ValteLio.Controls
             // Skipping while the user drags or while a host-forwarded value is being applied keeps
             // a WMI brightness event from pulling the thumb back under the finger or overwriting
             // the value just received from the host window.
-            if (isBrightnessDrag_ || isBrightnessHostCallBacl_)
+            if (isBrightnessDrag_ || isBrightnessHostCallBack_)
                 return;
 
             if (!noDispatcher)
@@ -952,9 +932,9 @@ namespace ValteLio.Controls
                 // Same pattern as SetSliderValue: while this flag is set,
                 // sliderBrightness_ValueChanged returns early and get_curBrightness ignores WMI
                 // events, so a value coming from the host is shown but not sent back out.
-                isBrightnessHostCallBacl_ = true;
+                isBrightnessHostCallBack_ = true;
                 sliderBrightness.Value = newValue;
-                isBrightnessHostCallBacl_ = false;
+                isBrightnessHostCallBack_ = false;
             }
         }
 
@@ -1050,7 +1030,7 @@ namespace ValteLio.Controls
             // During a drag, thumb_dragDelta2 already writes brightness on every delta, so
             // skipping here avoids a second write per move; programmatic updates are skipped so
             // they are not echoed back.
-            if (isBrightnessDrag_ || getCurBrightnessSetSliderValue || isBrightnessHostCallBacl_)
+            if (isBrightnessDrag_ || getCurBrightnessSetSliderValue || isBrightnessHostCallBack_)
                 return;
 
             Slider r = sender as Slider;
@@ -1078,7 +1058,7 @@ namespace ValteLio.Controls
                 // Setting null first is required; assigning the same object again would not raise
                 // a change and bindings would not refresh.
                 this.DataContext = null;
-                this.DataContext = (this);
+                this.DataContext = this;
             };
 
             try
