@@ -1,12 +1,12 @@
 namespace ValteLio.Controls
 {
-    using global::System;
-    using global::System.ComponentModel;
-    using global::System.IO;
-    using global::System.Windows;
-    using global::System.Windows.Controls;
-    using global::System.Windows.Media;
-    using global::System.Windows.Threading;
+    using System;
+    using System.ComponentModel;
+    using System.IO;
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Media;
+    using System.Windows.Threading;
 
     /// <summary>
     /// Interaction logic for Storage_DraneLio.xaml
@@ -73,13 +73,13 @@ namespace ValteLio.Controls
         {
             AvailableSize availableSize = new AvailableSize();
 
-            ulong AvaliableDiskSpace = 0;
-            ulong TotalSpace = 0;
-            ulong TotalFree = 0;
+            ulong freeBytesAvailable = 0;
+            ulong totalBytes = 0;
+            ulong totalFreeBytes = 0;
 
-            ulong totalDisk = 0;
-            ulong totalFreeSpace = 0;
-            ulong totalUsedSpace = 0;
+            ulong totalAvailable = 0;
+            ulong totalSize = 0;
+            ulong totalFree = 0;
 
             System.IO.DriveInfo[] drives = System.IO.DriveInfo.GetDrives();
             if (drives.Length > 0)
@@ -91,28 +91,27 @@ namespace ValteLio.Controls
                     if ((drive.DriveType == System.IO.DriveType.Fixed)
                         && WinUtility.GetDiskFreeSpaceEx(
                         drive.Name,
-                         out AvaliableDiskSpace,
-                         out TotalSpace,
-                         out TotalFree))
+                         out freeBytesAvailable,
+                         out totalBytes,
+                         out totalFreeBytes))
                     {
-                        // Go by the positions, not the names: the first out value is added to
-                        // totalDisk and the second to totalFreeSpace. Below, totalFreeSpace is
-                        // used as the total and totalFreeSpace - totalDisk as the used amount.
-                        totalDisk += AvaliableDiskSpace;
-                        totalFreeSpace += TotalSpace;
-                        totalUsedSpace += TotalFree;
+                        // Below, totalSize is used as the total and totalSize - totalAvailable,
+                        // the space not available to the caller, as the used amount.
+                        totalAvailable += freeBytesAvailable;
+                        totalSize += totalBytes;
+                        totalFree += totalFreeBytes;
                     }
                 }
 
                 // If GetDrives returns no drives, this block is skipped and the disk fields keep
                 // their defaults.
-                availableSize.disk_totalDiskSum = totalFreeSpace;
-                availableSize.disk_usedDiskSum = totalFreeSpace - totalDisk;
+                availableSize.disk_totalDiskSum = totalSize;
+                availableSize.disk_usedDiskSum = totalSize - totalAvailable;
 
                 // Integer division truncates. For example, 511,999,000,000 bytes shows as 476 GB,
                 // not 476.8.
-                availableSize.disk_totalDiskGB = (totalFreeSpace / 1024 / 1024) / 1024;
-                availableSize.disk_usedDiskGB = ((totalFreeSpace - totalDisk) / 1024 / 1024) / 1024;
+                availableSize.disk_totalDiskGB = (totalSize / 1024 / 1024) / 1024;
+                availableSize.disk_usedDiskGB = ((totalSize - totalAvailable) / 1024 / 1024) / 1024;
             }
 
             {
@@ -126,7 +125,7 @@ namespace ValteLio.Controls
                     // Used memory is the load percentage applied to total physical memory. For
                     // example, 16 GiB at 37% load gives about 5.92 GiB, which displays as 5.9.
                     availableSize.mem_usedMemory = wmiMemory.ullTotalPhys * wmiMemory.dwMemoryLoad / 100;
-                    availableSize.mem_usedMemoryGB = Math.Round((double)availableSize.mem_usedMemory / 1024.0 / 1024.0 / 1024.0 * 10.0) / 10.0;
+                    availableSize.mem_usedMemoryGB = Math.Round(availableSize.mem_usedMemory / 1024.0 / 1024.0 / 1024.0 * 10.0) / 10.0;
                 }
                 // The result is set even if the memory query fails; in that case the memory fields
                 // keep their defaults.
@@ -139,8 +138,7 @@ namespace ValteLio.Controls
             // On error or cancellation, the previous values stay on screen.
             if (e.Error != null || e.Cancelled) return;
 
-            AvailableSize availableSize = new AvailableSize();
-            availableSize = e.Result as AvailableSize;
+            AvailableSize availableSize = e.Result as AvailableSize;
 
             // The progress bars use raw byte counts, while the text uses the GB figures, so the
             // bar fill and the text are rounded differently.
@@ -329,13 +327,13 @@ namespace ValteLio.Controls
         /// </summary>
         private void SetResult()
         {
-            ulong AvaliableDiskSpace = 0;
-            ulong TotalSpace = 0;
-            ulong TotalFree = 0;
+            ulong freeBytesAvailable = 0;
+            ulong totalBytes = 0;
+            ulong totalFreeBytes = 0;
 
-            ulong totalDisk = 0;
-            ulong totalFreeSpace = 0;
-            ulong totalUsedSpace = 0;
+            ulong totalAvailable = 0;
+            ulong totalSize = 0;
+            ulong totalFree = 0;
 
             System.IO.DriveInfo[] drives = System.IO.DriveInfo.GetDrives();
 
@@ -345,20 +343,20 @@ namespace ValteLio.Controls
                 {
                     if ((drive.DriveType == System.IO.DriveType.Fixed) && WinUtility.GetDiskFreeSpaceEx(
                         drive.Name,
-                         out AvaliableDiskSpace,
-                         out TotalSpace,
-                         out TotalFree))
+                         out freeBytesAvailable,
+                         out totalBytes,
+                         out totalFreeBytes))
                     {
-                        totalDisk += AvaliableDiskSpace;
-                        totalFreeSpace += TotalSpace;
-                        totalUsedSpace += TotalFree;
+                        totalAvailable += freeBytesAvailable;
+                        totalSize += totalBytes;
+                        totalFree += totalFreeBytes;
                     }
                 }
-                this.DiskStorageProgressBar.Maximum = totalFreeSpace;
-                this.DiskStorageProgressBar.Value = totalFreeSpace - totalDisk;
+                this.DiskStorageProgressBar.Maximum = totalSize;
+                this.DiskStorageProgressBar.Value = totalSize - totalAvailable;
 
-                ulong totalDiskGB = (totalFreeSpace / 1024 / 1024) / 1024;
-                ulong usedDiskGB = ((totalFreeSpace - totalDisk) / 1024 / 1024) / 1024;
+                ulong totalDiskGB = (totalSize / 1024 / 1024) / 1024;
+                ulong usedDiskGB = ((totalSize - totalAvailable) / 1024 / 1024) / 1024;
 
                 this.StorageTotal.Text = totalDiskGB.ToString() + " GB";
 
@@ -387,7 +385,7 @@ namespace ValteLio.Controls
                     ulong usedMemory = (wmiMemory.ullTotalPhys * wmiMemory.dwMemoryLoad) / 100;
                     this.DiskMemoryProgressBar.Value = usedMemory;
 
-                    double usedMemoryGB = Math.Round((double)usedMemory / 1024.0 / 1024.0 / 1024.0 * 10.0) / 10.0;
+                    double usedMemoryGB = Math.Round(usedMemory / 1024.0 / 1024.0 / 1024.0 * 10.0) / 10.0;
                     if (App.strCurLanguage.Contains("ko-KR") || App.strCurLanguage.Contains("it-IT") || App.strCurLanguage.Contains("ar-SA"))
                     {
                         this.MemoryUsedTBK.Text = App.g_strUsed + Environment.NewLine + usedMemoryGB.ToString() + " GB";
