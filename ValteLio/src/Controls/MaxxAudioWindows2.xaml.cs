@@ -62,8 +62,8 @@ namespace ValteLio.Controls
         public void DelayShowMainWindow_Tick(Object sender, EventArgs e)
         {
             // Stopping the timer here makes it fire only once per resolution change.
-            System.Windows.Threading.DispatcherTimer timer1 = (System.Windows.Threading.DispatcherTimer)sender;
-            timer1.Stop();
+            System.Windows.Threading.DispatcherTimer timer = (System.Windows.Threading.DispatcherTimer)sender;
+            timer.Stop();
             try
             {
                 // Show on a window that is already closed throws; that exception is swallowed
@@ -129,7 +129,7 @@ namespace ValteLio.Controls
                 }
                 else if (App.strCurLanguage.Contains("pt-PT"))
                 {
-                    DoneTextBlock.FontSize = 78 * pw; ;
+                    DoneTextBlock.FontSize = 78 * pw;
                 }
             }
             else
@@ -202,7 +202,7 @@ namespace ValteLio.Controls
         private void DisableAllButton()
         {
             this.offBTN.IsEnabled = false;
-            this.musicBTN.IsEnabled = false; ;
+            this.musicBTN.IsEnabled = false;
             this.movieBTN.IsEnabled = false;
             this.RecordingBTN.IsEnabled = false;
             this.gameBTN.IsEnabled = false;
@@ -211,7 +211,7 @@ namespace ValteLio.Controls
         private void EnableAllButton()
         {
             this.offBTN.IsEnabled = true;
-            this.musicBTN.IsEnabled = true; ;
+            this.musicBTN.IsEnabled = true;
             this.movieBTN.IsEnabled = true;
             this.RecordingBTN.IsEnabled = true;
             this.gameBTN.IsEnabled = true;
@@ -226,14 +226,14 @@ namespace ValteLio.Controls
         /// </summary>
         private void background_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            bool bAudioIsOn, bSoundMode = false;
+            bool bAudioIsOn = false;
             int nSoundMode = 0;
             const int NEW_COUNT = 2;
             for (int i = 0; i < NEW_COUNT; ++i)
             {
                 if (BriveriaMaxxAudioManager.InitMaxxAudioManager())
                 {
-                    BriveriaMaxxAudioManager.GetMaxxAudioValue(ref bSoundMode, ref nSoundMode);
+                    BriveriaMaxxAudioManager.GetMaxxAudioValue(ref bAudioIsOn, ref nSoundMode);
 
                     // There is no range check. A value outside the enum passes through, and
                     // SetBackgroundImage's switch then matches no case and leaves the button
@@ -241,7 +241,6 @@ namespace ValteLio.Controls
                     _currType = (EMaxxAudioType)nSoundMode;
                     _firstType = (EMaxxAudioType)nSoundMode;
 
-                    bAudioIsOn = bSoundMode;
                     _on = bAudioIsOn;
                     _firstOn = bAudioIsOn;
 
