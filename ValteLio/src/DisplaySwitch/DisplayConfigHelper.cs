@@ -132,7 +132,7 @@ namespace DisplaySwitch
                 return result;
             }
 
-            var tmpResult = (DISPLAYCONFIG_TOPOLOGY_ID)((uint)outValue);
+            var tmpResult = (DISPLAYCONFIG_TOPOLOGY_ID)outValue;
 
             switch (tmpResult)
             {
@@ -140,7 +140,7 @@ namespace DisplaySwitch
                 case DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_CLONE:
                 case DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_EXTEND:
                 case DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_EXTERNAL:
-                    result= (DISPLAYCONFIG_TOPOLOGY_ID)((uint)outValue);
+                    result= (DISPLAYCONFIG_TOPOLOGY_ID)outValue;
                     break;
                 default:
                     break;
@@ -152,8 +152,7 @@ namespace DisplaySwitch
         public static bool CheckDevisMainDevice(int  devNum)
         {
             var dev = EnumDevices(devNum);
-            // DISPLAY_DEVICE_PRIMARY_DEVICE
-            return ((dev.StateFlags & 4) != 0);
+            return (dev.StateFlags & (int)Methods.WinApi.Display_Device_Stateflags.DISPLAY_DEVICE_PRIMARY_DEVICE) != 0;
         }
 
         static DISPLAY_DEVICE EnumDevices(int devNum)
@@ -170,7 +169,7 @@ namespace DisplaySwitch
 
         #region Set Display State
 
-        public static bool SetDisplayState(DisplayState ditsplayState, out int result)
+        public static bool SetDisplayState(DisplayState displayState, out int result)
         {
             uint pCnt = 0;
             uint mCnt = 0;
@@ -196,24 +195,24 @@ namespace DisplaySwitch
             Marshal.FreeHGlobal(pathArray);
             Marshal.FreeHGlobal(modeArray);
 
-            uint activeScreeMode = 0;
+            uint activeScreenMode = 0;
 
-            switch (ditsplayState)
+            switch (displayState)
             {
                 // NONE returns false before any call to SetDisplayConfig.
                 case DisplayState.NONE:
                     return false;
                 case DisplayState.EXTEND:
-                    activeScreeMode = SDC_APPLY | SDC_TOPOLOGY_EXTEND;
+                    activeScreenMode = SDC_APPLY | SDC_TOPOLOGY_EXTEND;
                     break;
                 case DisplayState.DUPLICATE:
-                    activeScreeMode = SDC_APPLY | SDC_TOPOLOGY_CLONE;
+                    activeScreenMode = SDC_APPLY | SDC_TOPOLOGY_CLONE;
                     break;
                 case DisplayState.PC_SCREEN_ONLY:
-                    activeScreeMode = SDC_APPLY | SDC_TOPOLOGY_INTERNAL;
+                    activeScreenMode = SDC_APPLY | SDC_TOPOLOGY_INTERNAL;
                     break;
                 case DisplayState.SECOND_SCREEN_ONLY:
-                    activeScreeMode = SDC_APPLY | SDC_TOPOLOGY_EXTERNAL;
+                    activeScreenMode = SDC_APPLY | SDC_TOPOLOGY_EXTERNAL;
                     break;
                 default:
                     return false;
@@ -222,7 +221,7 @@ namespace DisplaySwitch
 
             // With zero paths, null arrays and a single SDC_TOPOLOGY_* flag, SetDisplayConfig
             // applies the configuration the OS has stored for that topology.
-            result = SetDisplayConfig(0, IntPtr.Zero, 0, IntPtr.Zero, activeScreeMode);
+            result = SetDisplayConfig(0, IntPtr.Zero, 0, IntPtr.Zero, activeScreenMode);
 
             // True means only that a topology flag was chosen. The Win32 status of
             // SetDisplayConfig is left in result, 0 on success.

@@ -44,10 +44,10 @@ namespace Methods
             /// Each `&amp;=` still makes its call, so Deinit always runs even when Init or Rotate
             /// fails; the result is true only if all three calls succeed.
             /// </summary>
-            public static bool SetRotate(NTrigDriverOrientation reotate)
+            public static bool SetRotate(NTrigDriverOrientation rotate)
             {
                 bool bRet = fnNTrigSensorRotationInit();
-                bRet &= fnNTrigSensorRotationRotate(reotate);
+                bRet &= fnNTrigSensorRotationRotate(rotate);
                 bRet &= fnNTrigSensorRotationDeinit();
                 return bRet;
             }
@@ -177,26 +177,26 @@ namespace Methods
                 if (ret != 0) return CurrentTopologyId;
 
                 // An id matching none of these cases leaves CurrentTopologyId at FORCE_UINT32.
-                switch ((DISPLAYCONFIG_TOPOLOGY_ID)((cTopId)))
+                switch ((DISPLAYCONFIG_TOPOLOGY_ID)cTopId)
                 {
-                    case (DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_INTERNAL):
+                    case DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_INTERNAL:
                         {
-                            CurrentTopologyId = (DISPLAYCONFIG_TOPOLOGY_ID)((uint)cTopId);
+                            CurrentTopologyId = (DISPLAYCONFIG_TOPOLOGY_ID)cTopId;
                             break;
                         }
-                    case (DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_CLONE):
+                    case DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_CLONE:
                         {
-                            CurrentTopologyId = (DISPLAYCONFIG_TOPOLOGY_ID)((uint)cTopId);
+                            CurrentTopologyId = (DISPLAYCONFIG_TOPOLOGY_ID)cTopId;
                             break;
                         }
-                    case (DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_EXTEND):
+                    case DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_EXTEND:
                         {
-                            CurrentTopologyId = (DISPLAYCONFIG_TOPOLOGY_ID)((uint)cTopId);
+                            CurrentTopologyId = (DISPLAYCONFIG_TOPOLOGY_ID)cTopId;
                             break;
                         }
-                    case (DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_EXTERNAL):
+                    case DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_EXTERNAL:
                         {
-                            CurrentTopologyId = (DISPLAYCONFIG_TOPOLOGY_ID)((uint)cTopId);
+                            CurrentTopologyId = (DISPLAYCONFIG_TOPOLOGY_ID)cTopId;
                             break;
                         }
                 }
