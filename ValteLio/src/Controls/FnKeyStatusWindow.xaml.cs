@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows;
@@ -112,7 +111,7 @@ namespace ValteLio.Controls
 
     public static bool SetMultiFnATK(bool enableMultiFNKey)
     {
-      bool sucess = false;
+      bool success = false;
       try
       {
         // Without an initialized ATK device nothing is sent to the firmware.
@@ -121,15 +120,15 @@ namespace ValteLio.Controls
           int[] userBasedSchemeReturn = new int[1];
           // Multi key sends 0, single mode sends 2.
           int userBasedSchemeValue = enableMultiFNKey ? 0 : 2;
-          sucess = Two_WMIMethod_INT((int)ParserMethodStr("SVED"),
-                                                (int)new Int32Converter().ConvertFromString("0x00100022"),
+          success = Two_WMIMethod_INT(ParserMethodStr("SVED"),
+                                                0x00100022,
                                                 userBasedSchemeValue,
                                                 userBasedSchemeReturn);
 
         }
       }
       catch { }
-      return sucess;
+      return success;
     }
 
     /// <summary>
