@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 
 namespace Atmel_Sample
 {
@@ -17,9 +16,9 @@ namespace Atmel_Sample
 
         public string Registry = string.Empty;
 
-        private string tmpVersion = "Version: \t\t";
+        private string versionLabel = "Version: \t\t";
 
-        private string tmpBuild = "Build: \t\t\t";
+        private string buildLabel = "Build: \t\t\t";
 
         public AtmelClass()
         {
@@ -31,14 +30,14 @@ namespace Atmel_Sample
         {
             // Output without both labels, such as an error or none when the tool fails to start,
             // leaves Version, Build and Registry empty.
-            if (outStr.IndexOf(this.tmpVersion) >= 0 && outStr.IndexOf(this.tmpBuild) >= 0)
+            if (outStr.IndexOf(this.versionLabel) >= 0 && outStr.IndexOf(this.buildLabel) >= 0)
             {
-                var num = outStr.IndexOf(this.tmpVersion);
+                var num = outStr.IndexOf(this.versionLabel);
                 // Reads fixed widths after the tab-padded labels: three characters for the version
                 // (for example "1.1") and four for the build (for example "0xAA").
-                this.Version = outStr.Substring(num + this.tmpVersion.Length, 3);
-                num = outStr.IndexOf(this.tmpBuild);
-                this.Build = outStr.Substring(num + this.tmpBuild.Length, 4);
+                this.Version = outStr.Substring(num + this.versionLabel.Length, 3);
+                num = outStr.IndexOf(this.buildLabel);
+                this.Build = outStr.Substring(num + this.buildLabel.Length, 4);
                 if (this.Version == "1.1" && this.Build == "0xAA")
                 {
                     this.Registry = "0x1D5";
@@ -61,8 +60,6 @@ namespace Atmel_Sample
         private string RunAtmelExe(string Argument)
         {
             var text = string.Empty;
-            StreamReader streamReader = null;
-            StreamReader standardInput = null;
             try
             {
                 using (var process = Process.Start(new ProcessStartInfo("MxtUpdater_x64.exe", Argument)
@@ -87,17 +84,6 @@ namespace Atmel_Sample
             }
             catch (Exception)
             {
-            }
-            finally
-            {
-                if (streamReader != null)
-                {
-                    streamReader.Close();
-                }
-                if (standardInput != null)
-                {
-                    standardInput.Close();
-                }
             }
 
             return text;
