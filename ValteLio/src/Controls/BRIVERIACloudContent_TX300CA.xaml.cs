@@ -63,8 +63,8 @@ namespace ValteLio.Controls
 			// Manual placement is needed so Left and Top below take effect; this also re-centres
 			// after a resolution change.
 			this.WindowStartupLocation = WindowStartupLocation.Manual;
-			this.Left = ((System.Windows.SystemParameters.PrimaryScreenWidth) - (this.Width)) / 2;
-			this.Top = ((System.Windows.SystemParameters.PrimaryScreenHeight) - (this.Height)) / 2;
+			this.Left = (System.Windows.SystemParameters.PrimaryScreenWidth - this.Width) / 2;
+			this.Top = (System.Windows.SystemParameters.PrimaryScreenHeight - this.Height) / 2;
 			// Font sizes and the title margin scale by width only, so text keeps its size ratio in
 			// either orientation.
 			welcomeTBK.FontSize = 48 * StaticTools.PercentWidth;

@@ -141,8 +141,7 @@ namespace ValteLio.Controls
 		{
 			// The device is stored only if capture succeeded, so a failed capture leaves the field
 			// null.
-			bool flag = this.CaptureTouch(e.TouchDevice);
-			if (flag)
+			if (this.CaptureTouch(e.TouchDevice))
 			{
 				this.currentDevice = e.TouchDevice;
 			}

@@ -238,19 +238,19 @@ namespace ValteLio.Controls {
                 // installed.
                 RegistryKey hklm = Registry.LocalMachine;
 
-                RegistryKey aclmglSdk = hklm.OpenSubKey("SOFTWARE\\BRIVERIA\\P4GHybrid", false);
-                if (aclmglSdk != null)
+                RegistryKey registryKey = hklm.OpenSubKey("SOFTWARE\\BRIVERIA\\P4GHybrid", false);
+                if (registryKey != null)
 				{
 					// "NotFound" is the default returned when the value is missing. A stored value
 					// that is literally "NotFound" is treated the same way.
-					_strP4GPath = aclmglSdk.GetValue("Path", "NotFound").ToString();
+					_strP4GPath = registryKey.GetValue("Path", "NotFound").ToString();
 					if (_strP4GPath != "NotFound")
 					{
 						if (System.IO.File.Exists(_strP4GPath))
 							bIsP4GInstalled = true;
 					}
 						
-					aclmglSdk.Close();
+					registryKey.Close();
 				}
             }
             catch (System.Exception ex)
@@ -297,17 +297,17 @@ namespace ValteLio.Controls {
             {
                 RegistryKey hklm = Registry.LocalMachine;
 
-                RegistryKey aclmglSdk = hklm.OpenSubKey("SOFTWARE\\BRIVERIA\\P4GHybrid", false);
-                if (aclmglSdk != null)
+                RegistryKey registryKey = hklm.OpenSubKey("SOFTWARE\\BRIVERIA\\P4GHybrid", false);
+                if (registryKey != null)
                 {
-                    _strP4GPath = aclmglSdk.GetValue("Path", "NotFound").ToString();
+                    _strP4GPath = registryKey.GetValue("Path", "NotFound").ToString();
                     if (_strP4GPath != "NotFound")
                     {
                         if (System.IO.File.Exists(_strP4GPath))
                             bIsP4GInstalled = true;
                     }
 
-                    aclmglSdk.Close();
+                    registryKey.Close();
                 }
             }
             catch (System.Exception ex)
@@ -324,10 +324,10 @@ namespace ValteLio.Controls {
             {
                 RegistryKey hklm = Registry.LocalMachine;
 
-                RegistryKey aclmglSdk = hklm.OpenSubKey("SOFTWARE\\Wow6432Node\\BRIVERIA\\InstantOn", false);
-                if (aclmglSdk != null)
+                RegistryKey registryKey = hklm.OpenSubKey("SOFTWARE\\Wow6432Node\\BRIVERIA\\InstantOn", false);
+                if (registryKey != null)
                 {
-                    _strInstantOnPath = aclmglSdk.GetValue("Path", "NotFound").ToString();
+                    _strInstantOnPath = registryKey.GetValue("Path", "NotFound").ToString();
                     if (_strInstantOnPath != "NotFound")
                     {
                         if (System.IO.File.Exists(_strInstantOnPath))
@@ -388,8 +388,8 @@ namespace ValteLio.Controls {
                     // FileShare.ReadWrite lets the file be opened while another process still has
                     // it open for writing. Without it, the open fails with a sharing violation.
                     System.IO.FileStream fileStreamInsOnWMIResult = new System.IO.FileStream(insOnWMIResultFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
-                    System.IO.StreamReader insOnWMIResultSW = new System.IO.StreamReader(fileStreamInsOnWMIResult);
-                    string line = insOnWMIResultSW.ReadLine(); // 讀第一行
+                    System.IO.StreamReader insOnWMIResultReader = new System.IO.StreamReader(fileStreamInsOnWMIResult);
+                    string line = insOnWMIResultReader.ReadLine(); // 讀第一行
 
                     bool bIsSearchingSwitchMode = false;
                     bool bIsSearchingStandBy = false;
@@ -446,11 +446,11 @@ namespace ValteLio.Controls {
                             }
                         }
 
-                        line = insOnWMIResultSW.ReadLine();
+                        line = insOnWMIResultReader.ReadLine();
                     }
 
                     fileStreamInsOnWMIResult.Close();
-                    insOnWMIResultSW.Close();
+                    insOnWMIResultReader.Close();
 
                     DateTimeStrParser parser = new DateTimeStrParser(delayPowerRemainDisplayStr);
                     return parser.OutputStr;
@@ -475,9 +475,9 @@ namespace ValteLio.Controls {
                 {
                     // Same sharing mode and parsing rules as GetStandByTime.
                     System.IO.FileStream fileStreamInsOnWMIResult = new System.IO.FileStream(insOnWMIResultFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
-                    System.IO.StreamReader insOnWMIResultSW = new System.IO.StreamReader(fileStreamInsOnWMIResult);
+                    System.IO.StreamReader insOnWMIResultReader = new System.IO.StreamReader(fileStreamInsOnWMIResult);
 
-                    string line = insOnWMIResultSW.ReadLine();
+                    string line = insOnWMIResultReader.ReadLine();
 
                     bool bIsSearchingSwitchMode = false;
                     bool bIsSearchingStandBy = false;
@@ -523,11 +523,11 @@ namespace ValteLio.Controls {
                             }
                         }
 
-                        line = insOnWMIResultSW.ReadLine();
+                        line = insOnWMIResultReader.ReadLine();
                     }
 
                     fileStreamInsOnWMIResult.Close();
-                    insOnWMIResultSW.Close();
+                    insOnWMIResultReader.Close();
 
                     // strTime stays null when no matching time line was found before the end of
                     // the file or a blank line.
@@ -638,18 +638,18 @@ namespace ValteLio.Controls {
         /// </summary>
         private void SetPowerScheme()
         {
-            BRIVERIAPowerScheme.Domain.PowerSchemeRepository powerShemeRepository = new BRIVERIAPowerScheme.Domain.PowerSchemeRepository();
+            BRIVERIAPowerScheme.Domain.PowerSchemeRepository powerSchemeRepository = new BRIVERIAPowerScheme.Domain.PowerSchemeRepository();
             if (this.Power4GearStatusCTRL.Power4GearON == true)
             {
                 // Only a successful activation is followed by UpdatePowerScheme below.
-                if (powerShemeRepository.SetActiveWithGUID(_power4GearBatterySavingGuid) == false)
+                if (powerSchemeRepository.SetActiveWithGUID(_power4GearBatterySavingGuid) == false)
                 {
                     return;
                 }
             }
             else
             {
-                if (powerShemeRepository.SetActiveWithGUID(_power4GearHighPerformanceGuid) == false)
+                if (powerSchemeRepository.SetActiveWithGUID(_power4GearHighPerformanceGuid) == false)
                 {
                     return;
                 }
