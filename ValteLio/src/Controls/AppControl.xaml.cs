@@ -81,13 +81,13 @@ namespace ValteLio.Controls
             // subscription. Calling it twice would stack tiles and launch twice per flip.
             ContentControl3D curContentControl3D = new ContentControl3D();
 
-            FrontSideControl curForeFrontSideContol = new FrontSideControl();
-            curForeFrontSideContol.SetContentValue(_appName, foregroundImagePath);
-            curContentControl3D.Content = curForeFrontSideContol;
+            FrontSideControl curForeFrontSideControl = new FrontSideControl();
+            curForeFrontSideControl.SetContentValue(_appName, foregroundImagePath);
+            curContentControl3D.Content = curForeFrontSideControl;
 
-            FrontSideControl curBackgroundFrontSideContol = new FrontSideControl();
-            curBackgroundFrontSideContol.SetContentValue(_appName, backgroundImagePath);
-            curContentControl3D.BackContent = curBackgroundFrontSideContol;
+            FrontSideControl curBackgroundFrontSideControl = new FrontSideControl();
+            curBackgroundFrontSideControl.SetContentValue(_appName, backgroundImagePath);
+            curContentControl3D.BackContent = curBackgroundFrontSideControl;
 
             curContentControl3D.AnimationLength = 300;
             mainGrid.Children.Add(curContentControl3D);
