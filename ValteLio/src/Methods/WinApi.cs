@@ -364,13 +364,13 @@ namespace Methods
         /// </summary>
         public enum DisplaySetting_Results : int
         {
-            DISP_CHANGE_BADFLAGS = (int)DISP_CHANGE.BadFlags,
-            DISP_CHANGE_BADMODE = (int)DISP_CHANGE.BadMode,
-            DISP_CHANGE_BADPARAM = (int)DISP_CHANGE.BadParam,
-            DISP_CHANGE_FAILED = (int)DISP_CHANGE.Failed,
-            DISP_CHANGE_NOTUPDATED = (int)DISP_CHANGE.NotUpdated,
-            DISP_CHANGE_RESTART = (int)DISP_CHANGE.Restart,
-            DISP_CHANGE_SUCCESSFUL = (int)DISP_CHANGE.Successful,
+            DISP_CHANGE_BADFLAGS = DISP_CHANGE.BadFlags,
+            DISP_CHANGE_BADMODE = DISP_CHANGE.BadMode,
+            DISP_CHANGE_BADPARAM = DISP_CHANGE.BadParam,
+            DISP_CHANGE_FAILED = DISP_CHANGE.Failed,
+            DISP_CHANGE_NOTUPDATED = DISP_CHANGE.NotUpdated,
+            DISP_CHANGE_RESTART = DISP_CHANGE.Restart,
+            DISP_CHANGE_SUCCESSFUL = DISP_CHANGE.Successful,
         };
 
         public static DEVMODE NewDevMode()
